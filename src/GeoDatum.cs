@@ -144,5 +144,33 @@ namespace MelraRen
       datumdesc = new string[] { "World Standard 1972", "World Standard 1984", "Europe 1950", "Italia", "France", "Deutchland", "Danmark", "Finland KKJ", "Canada", "United States of America", "South America 1969", "TM75 / Irish Grid", "Iceland Net 1993", "Sweden SWEREF99", "Pulkovo / Poland", "Amersfoort / RD New", "Madrid 1970", "Swiss CH1903 / LV03", "Great Britain 1936", "Belge Lambert 1972", "MGI - Austria Lambert", "Australia 1966 / ACT standard grid", "Australia 1984", "Greek Geodetic Reference System 1987", "Beijing 1954", "Colombia", "Brazil", "Cape / Loxx - South Africa, Lesotho, Swaziland", "Hartebeesthoek94 / Loxx - South Africa, Lesotho, Swaziland", "Tunisia Carthage / UTM", "Egypt 1907 / Red Belt", "Libya 1979", "Hungarian Datum 1972 / EOV", "Indonesian Datum 1974", "Israel 1993 - Middle East", "New Zealand", "Provisional South American Datum 1956", "Jamaica 1969 National Grid", "Venezuela - La Canoa", "Luxembourg 1930", "Luzon 1911 - Philippines", "S-JTSK / Krovak Czechoslovakia", "Ocotepeque 1935", "Panama", "Cuba", "Zanderij / Suriname TM 54 NW", "Perù", "Argentina", "Norway 1948", "Portugal 1973", "Sweden Rikets 1990", "Hong Kong 1980", "Timbalay 1948 - R.S.O.Borneo", "Greenland 1996", "Pulkovo (Пулково) 1942", "Makassar / Indonesia", "Kalianpur 1975 / India", "Glonass (ГЛОНАСС) ПЗ-90)", "Glonass (ГЛОНАСС) ПЗ-90.02" };
 
     }
+
+
+    /// <summary>
+    /// Loads a datum's ellipsoid, shift parameters and projection constants into Geo3D. Only
+    /// WGS84 is known here, projected as transverse Mercator with the UTM constants. Returns 0
+    /// when loaded; an unknown name returns 1 and leaves the active datum as it was.
+    /// </summary>
+    public static int DatumGPS(string datum)
+    {
+      switch (datum.Trim())
+      {
+        case "WGS84":
+          Geo3D.Ragmax = 6378137.000;
+          Geo3D.Ragmin = 6356752.314245;
+          Geo3D.Conv_X = 0; Geo3D.Conv_Y = 0; Geo3D.Conv_Z = 0;
+          Geo3D.ConvEx = 0; Geo3D.ConvEy = 0; Geo3D.ConvEz = 0; Geo3D.ConvMu = 0;
+          Geo3D.ConvLn = 0; Geo3D.CnvLn0 = 0; Geo3D.CnvLt0 = 0;
+          Geo3D.ScaleF = 0.9996;
+          Geo3D.FalseE = 500000;
+          Geo3D.FalseN = 0;
+          Geo3D.Method = 9807;
+          DatumMethod(Geo3D.Method);
+          Geo3D.DatumP = datum;
+          return 0;
+        default:
+          return 1;
+      }
+    }
   }
 }

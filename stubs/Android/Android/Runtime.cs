@@ -1,0 +1,13 @@
+// Stand-in for Mono.Android (Android.Runtime): the attribute that marks the app's Resource class.
+using System;
+
+namespace Android.Runtime
+{
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public class ResourceDesignerAttribute : Attribute
+    {
+        public ResourceDesignerAttribute(string fullName) { FullName = fullName; }
+        public string FullName { get; }
+        public bool IsApplication { get; set; }
+    }
+}
