@@ -736,7 +736,7 @@ namespace MelraRen
 
             if (requestCode == RequestLocationId)
             {
-                if ((grantResults.Length == 1) && (grantResults[0] == Android.Content.PM.Permission.Granted))
+                if ((grantResults.Length > 0) && (grantResults[0] == Android.Content.PM.Permission.Granted))
                 {
                     Start_GPSandMap();
                 }

@@ -11,3 +11,13 @@ namespace Android.Runtime
         public bool IsApplication { get; set; }
     }
 }
+
+namespace Android.Runtime
+{
+    /// <summary>Marks an enum parameter bound from a Java int.</summary>
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
+    public class GeneratedEnumAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.All)]
+    public class RegisterAttribute : Attribute { public RegisterAttribute(string name) { } }
+}

@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "CompassActivity")]
+    public class CompassActivity : Activity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "HelpActivity")]
+    public class HelpActivity : Activity
+    {
+    }
+}

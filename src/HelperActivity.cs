@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "HelperActivity")]
+    public class HelperActivity : Activity
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace MelraRen
+{
+    /// <summary>
+    /// A pager page that reloads its data when the pager adapter asks for its position after
+    /// NotifyDataSetChanged.
+    /// </summary>
+    public interface IUpdateable
+    {
+        void Update();
+    }
+}

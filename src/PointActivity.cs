@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "PointActivity")]
+    public class PointActivity : Activity
+    {
+    }
+}

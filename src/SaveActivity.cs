@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "SaveActivity")]
+    public class SaveActivity : Activity
+    {
+    }
+}

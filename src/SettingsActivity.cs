@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "SettingsActivity")]
+    public class SettingsActivity : Activity
+    {
+    }
+}

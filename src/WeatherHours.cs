@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace MelraRen
+{
+    [Activity(Label = "WeatherHours")]
+    public class WeatherHours : Activity
+    {
+    }
+}
