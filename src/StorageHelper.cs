@@ -6,8 +6,9 @@ using System.Xml.Serialization;
 namespace MelraRen
 {
 	/// <summary>
-	/// Every path here resolves under the app's local application data folder, and the last failure
-	/// message is kept in ErrStorage instead of being thrown.
+	/// Every path here resolves under the app's local application data folder, created if missing
+	/// (without Create, GetFolderPath gives "" for a missing folder and paths fall back to the working
+	/// directory). The last failure message is kept in ErrStorage instead of being thrown.
 	/// </summary>
 	internal class StorageHelper
 	{
@@ -23,7 +24,7 @@ namespace MelraRen
             // with the reason left in ErrStorage.
             try {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
                 string path = System.IO.Path.Combine(folder, filename);
                 if (!System.IO.Directory.Exists(folder))
                 {
@@ -58,7 +59,7 @@ namespace MelraRen
             // ErrStorage after awaiting.
             try {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
                 string path = System.IO.Path.Combine(folder, filename);
                 if (!System.IO.Directory.Exists(folder)) {
                     System.IO.Directory.CreateDirectory(folder);
@@ -98,7 +99,7 @@ namespace MelraRen
             Data = default(T);
             bool stringdata = false;
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filedir, filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir, filename);
             if (System.IO.File.Exists(path))
             {
                 var xmlSerializer = new XmlSerializer(typeof(T));
@@ -137,7 +138,7 @@ namespace MelraRen
             try
             {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
                 if (System.IO.Directory.Exists(folder))
                 {
                     System.IO.Directory.Delete(folder, all);
@@ -159,7 +160,7 @@ namespace MelraRen
             try
             {
                 string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filedir, filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir, filename);
                 if (System.IO.File.Exists(path))
                 {
                     System.IO.File.Delete(path);
@@ -178,7 +179,7 @@ namespace MelraRen
         public void SaveTextFile(string filename, string text)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
             if (System.IO.File.Exists(path))
             {
                 System.IO.File.Delete(path);
@@ -191,7 +192,7 @@ namespace MelraRen
         public string LoadTextFile(string filename)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
             if (System.IO.File.Exists(path))
             {
                 return System.IO.File.ReadAllText(path);
@@ -206,7 +207,7 @@ namespace MelraRen
         // ------------------------------------------------------------
         public async System.Threading.Tasks.Task SaveTextAsync(string filename, string text) {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
             if (System.IO.File.Exists(path)) {
                 System.IO.File.Delete(path);
             }
@@ -219,7 +220,7 @@ namespace MelraRen
         // ------------------------------------------------------------
         public async System.Threading.Tasks.Task<string> LoadTextAsync(string filename) {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
             if (System.IO.File.Exists(path)) {                
                 using (StreamReader sr = System.IO.File.OpenText(path)) {
                     return await sr.ReadToEndAsync();
@@ -235,7 +236,7 @@ namespace MelraRen
         public bool FileExists(string filename)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
             return System.IO.File.Exists(path);
         }
         // ------------------------------------------------------------
@@ -244,7 +245,7 @@ namespace MelraRen
         public string CreatePathFile(string filename)
         {
             return System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
         }
         // ------------------------------------------------------------
         // Convert a Stream to a String

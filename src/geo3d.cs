@@ -320,7 +320,6 @@ namespace MelraRen
         public static double GeoAzimut(LatLng geo1, LatLng geo2) 
         {
             double azim = 0;
-            double gamma = 0;
             double latrad1 = Deg2rad(geo1.Latitude);
             double latrad2 = Deg2rad(geo2.Latitude);
             // Both longitudes are shifted by π. Only their difference is used below, so the shift
@@ -348,16 +347,10 @@ namespace MelraRen
             }
             else
             {
-                // Central angle between the points, used as the divisor in the sine rule below.
-                gamma = Math.Acos(Math.Sin(latrad2) * Math.Sin(latrad1) +
-                Math.Cos(latrad2) * Math.Cos(latrad1) * Math.Cos(lonrad2 - lonrad1));
-                // Asin only returns values in [−π/2, π/2]. The branches that follow move southward
-                // bearings into the lower half.
-                azim = Math.Asin(Math.Cos(latrad2) *
-                   Math.Sin(lonrad2 - lonrad1) / Math.Sin(gamma));
-                if (latrad2 < latrad1 && lonrad2 < lonrad1) azim = Math.PI - azim;
-                else
-                  if (latrad2 < latrad1 && lonrad2 > lonrad1) azim = Math.PI - azim;
+                // Initial great-circle bearing from its east and north components. Atan2 keeps the
+                // quadrant: a long leg can start north of east and still end at a lower latitude.
+                azim = Math.Atan2(Math.Cos(latrad2) * Math.Sin(lonrad2 - lonrad1),
+                    Math.Cos(latrad1) * Math.Sin(latrad2) - Math.Sin(latrad1) * Math.Cos(latrad2) * Math.Cos(lonrad2 - lonrad1));
             }
             // Brings negative angles into the 0..2π range. For example, −π/4 becomes 7π/4.
             if (azim < 0) azim = azim + Math.PI * 2;
@@ -660,8 +653,9 @@ namespace MelraRen
                     // gives (12 + 180) / 6 = 32, so meridm is 33.
                     fuso = ToIntero((xpunto + 180) / 6);
                     meridm = fuso + 1;
-                    // Eight-degree latitude bands counted from 56°S, each mapped to a letter.
-                    banda = ToIntero((ypunto + 56) / 8);
+                    // Eight-degree latitude bands counted from 56°S, each mapped to a letter. Floor,
+                    // not truncation, so the bands south of 56°S come out negative (E, D, C).
+                    banda = (int)Math.Floor((ypunto + 56) / 8);
                     if (banda >= 8)
                         bandaCH = Convert.ToChar(72 + banda).ToString();
                     else if (banda >= 3)

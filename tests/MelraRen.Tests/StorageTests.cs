@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace MelraRen.Tests
+{
+    /// <summary>
+    /// StorageHelper as the settings use it. Each test gets its own local application data folder
+    /// (XDG_DATA_HOME on Linux), not yet created as on a first run, so nothing is read from or
+    /// left in the real one.
+    /// </summary>
+    public class StorageTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "melraren-" + Guid.NewGuid().ToString("N"));
+        private readonly string data;
+
+        public StorageTests()
+        {
+            data = Path.Combine(root, "share");
+            Directory.CreateDirectory(root);
+            Environment.SetEnvironmentVariable("HOME", root);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+        }
+
+        public void Dispose() => Directory.Delete(root, true);
+
+        [Fact]
+        public void SavedSettingsReadBack()
+        {
+            var state = new BoatState { InitUnit = "m", InitSpeed = "kn", InitVolume = 0.5, InitNumSonar = 3, InitPro = true };
+
+            Assert.True(new StorageHelper().SaveFileObject("BoatPilot", "Settings", state));
+            Assert.True(File.Exists(Path.Combine(data, "BoatPilot", "Settings")));
+            var storage = new StorageHelper();
+            Assert.True(storage.GetFileObject<BoatState>("BoatPilot", "Settings"));
+            var read = Assert.IsType<BoatState>(storage.Data);
+            Assert.Equal(("m", "kn", 0.5, 3, true), (read.InitUnit, read.InitSpeed, read.InitVolume, read.InitNumSonar, read.InitPro));
+        }
+
+        [Fact]
+        public void ShorterSettingsSavedOverLongerOnesReadBack()
+        {
+            var storage = new StorageHelper();
+            storage.SaveFileObject("BoatPilot", "Settings", new BoatState { InitDatSonar = new string('x', 500) });
+            storage.SaveFileObject("BoatPilot", "Settings", new BoatState { InitDatSonar = "y" });
+
+            Assert.True(storage.GetFileObject<BoatState>("BoatPilot", "Settings"));
+            Assert.Equal("y", ((BoatState)storage.Data).InitDatSonar);
+        }
+
+        [Theory]
+        [InlineData(null)] // never saved
+        [InlineData("<BoatState><InitNumSonar>three")] // damaged
+        public void MissingOrDamagedFileReadsAsFalse(string content)
+        {
+            if (content != null)
+            {
+                Directory.CreateDirectory(Path.Combine(data, "BoatPilot"));
+                File.WriteAllText(Path.Combine(data, "BoatPilot", "Settings"), content);
+            }
+            var storage = new StorageHelper();
+
+            Assert.False(storage.GetFileObject<BoatState>("BoatPilot", "Settings"));
+            Assert.Null(storage.Data);
+        }
+    }
+}
