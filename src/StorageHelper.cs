@@ -6,9 +6,8 @@ using System.Xml.Serialization;
 namespace MelraRen
 {
 	/// <summary>
-	/// Every path here resolves under the app's local application data folder, created if missing
-	/// (without Create, GetFolderPath gives "" for a missing folder and paths fall back to the working
-	/// directory). The last failure message is kept in ErrStorage instead of being thrown.
+	/// Every path here resolves under the app's local application data folder, and the last failure
+	/// message is kept in ErrStorage instead of being thrown.
 	/// </summary>
 	internal class StorageHelper
 	{
@@ -24,7 +23,7 @@ namespace MelraRen
             // with the reason left in ErrStorage.
             try {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
                 string path = System.IO.Path.Combine(folder, filename);
                 if (!System.IO.Directory.Exists(folder))
                 {
@@ -59,7 +58,7 @@ namespace MelraRen
             // ErrStorage after awaiting.
             try {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
                 string path = System.IO.Path.Combine(folder, filename);
                 if (!System.IO.Directory.Exists(folder)) {
                     System.IO.Directory.CreateDirectory(folder);
@@ -99,7 +98,7 @@ namespace MelraRen
             Data = default(T);
             bool stringdata = false;
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir, filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filedir, filename);
             if (System.IO.File.Exists(path))
             {
                 var xmlSerializer = new XmlSerializer(typeof(T));
@@ -138,7 +137,7 @@ namespace MelraRen
             try
             {
                 string folder = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filedir);
                 if (System.IO.Directory.Exists(folder))
                 {
                     System.IO.Directory.Delete(folder, all);
@@ -160,7 +159,7 @@ namespace MelraRen
             try
             {
                 string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filedir, filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filedir, filename);
                 if (System.IO.File.Exists(path))
                 {
                     System.IO.File.Delete(path);
@@ -179,7 +178,7 @@ namespace MelraRen
         public void SaveTextFile(string filename, string text)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
             if (System.IO.File.Exists(path))
             {
                 System.IO.File.Delete(path);
@@ -192,7 +191,7 @@ namespace MelraRen
         public string LoadTextFile(string filename)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
             if (System.IO.File.Exists(path))
             {
                 return System.IO.File.ReadAllText(path);
@@ -207,7 +206,7 @@ namespace MelraRen
         // ------------------------------------------------------------
         public async System.Threading.Tasks.Task SaveTextAsync(string filename, string text) {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
             if (System.IO.File.Exists(path)) {
                 System.IO.File.Delete(path);
             }
@@ -220,7 +219,7 @@ namespace MelraRen
         // ------------------------------------------------------------
         public async System.Threading.Tasks.Task<string> LoadTextAsync(string filename) {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
             if (System.IO.File.Exists(path)) {                
                 using (StreamReader sr = System.IO.File.OpenText(path)) {
                     return await sr.ReadToEndAsync();
@@ -236,7 +235,7 @@ namespace MelraRen
         public bool FileExists(string filename)
         {
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
             return System.IO.File.Exists(path);
         }
         // ------------------------------------------------------------
@@ -245,7 +244,7 @@ namespace MelraRen
         public string CreatePathFile(string filename)
         {
             return System.IO.Path.Combine(System.Environment.GetFolderPath
-                       (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), filename);
+                       (System.Environment.SpecialFolder.LocalApplicationData), filename);
         }
         // ------------------------------------------------------------
         // Convert a Stream to a String

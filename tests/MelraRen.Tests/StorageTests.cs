@@ -6,8 +6,8 @@ namespace MelraRen.Tests
 {
     /// <summary>
     /// StorageHelper as the settings use it. Each test gets its own local application data folder
-    /// (XDG_DATA_HOME on Linux), not yet created as on a first run, so nothing is read from or
-    /// left in the real one.
+    /// (XDG_DATA_HOME on Linux; a phone always has it), so nothing is read from or left in the
+    /// real one.
     /// </summary>
     public class StorageTests : IDisposable
     {
@@ -17,7 +17,7 @@ namespace MelraRen.Tests
         public StorageTests()
         {
             data = Path.Combine(root, "share");
-            Directory.CreateDirectory(root);
+            Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("HOME", root);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
         }

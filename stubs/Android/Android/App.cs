@@ -23,6 +23,11 @@ namespace Android.App
     public class Application : Android.Content.ContextWrapper
     {
         static readonly Application app = new Application();
+        /// <summary>A phone always has the app's local data folder.</summary>
+        static Application()
+        {
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+        }
         public static Android.Content.Context Context { get { return app; } }
     }
 
