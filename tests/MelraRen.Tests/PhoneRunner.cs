@@ -21,9 +21,18 @@ namespace MelraRen.Tests
     /// </summary>
     public static class PhoneRunner
     {
+        static readonly System.Collections.Generic.List<(FieldInfo Field, object Value)> initial = new System.Collections.Generic.List<(FieldInfo, object)>();
+
         static PhoneRunner()
         {
             Services.ServiceHost.StartAndRoute();
+            // The static state as a new process has it; a type initializer can't be run twice.
+            foreach (var type in typeof(ModMain).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                    if (!f.IsLiteral && !f.IsInitOnly) initial.Add((f, f.GetValue(null)));
+            }
         }
 
         public static string Storage { get; private set; }
@@ -58,12 +67,8 @@ namespace MelraRen.Tests
             Settle(50);
             Ui(() =>
             {
-                foreach (var type in typeof(ModMain).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
-                {
-                    foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-                        if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    type.TypeInitializer?.Invoke(null, null);
-                }
+                foreach (var (f, value) in initial)
+                    f.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(value.GetType()) : value);
                 Phone.Reset();
                 Android.Gms.Location.LocationServices.Reset();
                 Android.Hardware.SensorManager.Reset();

@@ -1,5 +1,10 @@
+using System.IO;
 using System.Linq;
+using System.Threading;
+using Android;
+using Android.App;
 using Android.Gms.Maps;
+using Android.Views;
 using Xunit;
 using static MelraRen.Tests.PhoneRunner;
 
@@ -7,16 +12,75 @@ namespace MelraRen.Tests
 {
     public class StartTests
     {
+        static string[] Titles() { return GoogleMap.Current.Markers.Select(m => m.Title).ToArray(); }
+
         [Fact]
-        public void AllowedStartAndFirstFixShowBoatStartTrackAndPosition()
+        public void FirstRunAsksForLocationAndTheFirstFixShowsBoatStartTrackAndPosition()
+        {
+            Start(allow: false);
+            Assert.NotNull(Phone.Prompt);
+            Assert.Equal(ViewStates.Visible, View<View>(Resource.Id.BtnStarts).Visibility);
+            Assert.Equal(ViewStates.Gone, View<View>(Resource.Id.BtnAnchor).Visibility);
+            Assert.True(File.Exists(Path.Combine(Storage, "BoatPilot", "Settings")));
+
+            Phone.AnswerPrompt(true);
+            Settle();
+            Fix(44.40, 8.93);
+            Assert.True(WaitFor(() => Titles().Contains("Boat")));
+            Assert.Contains("Start", Titles());
+            Assert.Contains(Str(Resource.String.TxtLatitude), Text(Resource.Id.TxtMessage));
+            Assert.Equal(new Android.Graphics.Color(255, 255, 0).ToArgb(), GoogleMap.Current.Polylines.Single().Color);
+            Assert.Equal(ViewStates.Visible, View<View>(Resource.Id.BtnAnchor).Visibility);
+        }
+
+        [Fact]
+        public void OfflineStartShowsTheNetworkErrorAndOkClosesTheApp()
+        {
+            Start(network: false);
+            Assert.Equal(Str(Resource.String.errNetwork), DialogMessage);
+            Dialog(Str(Resource.String.ok));
+            Assert.Null(Current);
+        }
+
+        [Fact]
+        public void LaterFixesMoveTheBoatAndExtendTheTrack()
         {
             Start();
             Fix(44.40, 8.93);
-            Assert.True(WaitFor(() => GoogleMap.Current.Markers.Any(m => m.Title == "Boat")));
-            var titles = GoogleMap.Current.Markers.Select(m => m.Title).ToList();
-            Assert.Contains("Start", titles);
-            Assert.Contains(Str(Resource.String.TxtLatitude), Text(Resource.Id.TxtMessage));
-            Assert.Single(GoogleMap.Current.Polylines);
+            Thread.Sleep(5200);
+            Fix(44.41, 8.94);
+            Assert.True(WaitFor(() => GoogleMap.Current.Polylines.Single().Points.Count == 2));
+            var boat = GoogleMap.Current.Markers.First(m => m.Title == "Boat");
+            Assert.Equal(44.41, boat.Position.Latitude, 5);
+        }
+
+        [Fact]
+        public void ButtonsSwapCycleTheMapOpenPagesRestartAndClose()
+        {
+            Start();
+            Fix(44.40, 8.93);
+            Click(Resource.Id.BtnModMap);
+            Assert.Equal(GoogleMap.MapTypeSatellite, GoogleMap.Current.MapType);
+            Click(Resource.Id.BtnModMap); Click(Resource.Id.BtnModMap); Click(Resource.Id.BtnModMap);
+            Assert.Equal(GoogleMap.MapTypeNormal, GoogleMap.Current.MapType);
+
+            Click(Resource.Id.BtnMoreBt);
+            Assert.Equal(ViewStates.Gone, View<View>(Resource.Id.BtnModMap).Visibility);
+            Assert.Equal(ViewStates.Visible, View<View>(Resource.Id.BtnAISmar).Visibility);
+            Click(Resource.Id.BtnAISmar);
+            Click(Resource.Id.BtnTraffc);
+            Assert.Equal(2, Phone.PagesOpened.Count);
+            Assert.Contains("lat=44.400", Phone.PagesOpened[0]);
+
+            Click(Resource.Id.BtnInizio);
+            Dialog(Str(Resource.String.TxtYesAns));
+            Assert.DoesNotContain("Start", Titles());
+            Fix(44.45, 8.95);
+            Assert.True(WaitFor(() => GoogleMap.Current.Markers.Any(m => m.Title == "Start" && m.Position.Latitude > 44.44)));
+
+            Ui(() => Current.OnBackPressed());
+            Dialog(Str(Resource.String.TxtYesAns));
+            Assert.Null(Current);
         }
     }
 }
