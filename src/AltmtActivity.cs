@@ -589,13 +589,13 @@ namespace MelraRen
                 else
                     a1 = Resources.GetString(Resource.String.AltimeterDepth);
 
-                altIniz.Text = a1 + ": " + ModMain.Points_chart[ModMain.inizChart].Altitude.ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                altIniz.Text = a1 + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.inizChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
 
                 if (ModMain.Points_chart[ModMain.fineChart].Altitude > 0)
                     a1 = Resources.GetString(Resource.String.AltimeterAltitude);
                 else
                     a1 = Resources.GetString(Resource.String.AltimeterDepth);
-                   altFine.Text = a1 + ": " + ModMain.Points_chart[ModMain.fineChart].Altitude.ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                   altFine.Text = a1 + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.fineChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
 
                 SetChartAttributes();
                 StorageHelper mySerialize = new StorageHelper();

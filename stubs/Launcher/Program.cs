@@ -118,6 +118,8 @@ namespace MelraRen.Launcher
             return true;
         }
 
+        static bool Red(View v) { return v.BackgroundColor.ToArgb() == Android.Graphics.Color.Red.ToArgb(); }
+
         static string Name(int id)
         {
             try { return Res.NameOf(id).Substring(3); } catch { return null; }
@@ -145,9 +147,15 @@ namespace MelraRen.Launcher
                                 sb.AppendLine("  " + i + ": " + string.Join(" | ", rows[i].Descendants().OfType<TextView>().Where(t => t.Text.Length > 0).Select(t => t.Text.Replace("\n", " / "))));
                         }
                         else if (v is ImageButton || v is Button) buttons.Add(name);
-                        else if (v is TextView t && name != null && t.Text.Length > 0) sb.AppendLine("[" + name + "] " + t.Text.Replace("\n", "\n    "));
+                        else if (v is TextView t && name != null && (t.Text.Length > 0 || Red(t))) sb.AppendLine("[" + name + "] " + t.Text.Replace("\n", "\n    ") + (Red(t) ? "  (red)" : ""));
                         else if (v.GetType().Namespace == "MelraRen")
-                            foreach (var d in v.Draw(v.Width, v.Width).Drawn) sb.AppendLine("  chart: " + d);
+                        {
+                            // The texts drawn, and the other drawing calls counted by kind and colour.
+                            var drawn = v.Draw(v.Width, v.Width).Drawn;
+                            foreach (var d in drawn.Where(d => d.StartsWith("text"))) sb.AppendLine("  chart: " + d);
+                            sb.AppendLine("  chart: " + string.Join(", ", drawn.Where(d => !d.StartsWith("text"))
+                                .GroupBy(d => d.Split(' ')[0] + " " + d.Split(' ').Last()).Select(g => g.Count() + " " + g.Key)));
+                        }
                     }
                     if (buttons.Count > 0) sb.AppendLine("buttons: " + string.Join(" ", buttons.Where(b => b != null)));
                 }
