@@ -116,7 +116,12 @@ namespace Android.App
             });
         }
 
-        public void FinishAndRemoveTask() { foreach (var a in Stack.ToArray()) a.Finish(); }
+        /// <summary>Finishes this activity; the whole task goes only when this is its root activity.</summary>
+        public void FinishAndRemoveTask()
+        {
+            if (Stack.FirstOrDefault() == this) foreach (var a in Stack.ToArray()) a.Finish();
+            else Finish();
+        }
         public void FinishAffinity() { FinishAndRemoveTask(); }
         public bool MoveTaskToBack(bool nonRoot) { return true; }
 
