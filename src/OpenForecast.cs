@@ -243,8 +243,9 @@ namespace MelraRen
                             {
                             if (mydte.ToString("yyyyMMdd") != currdte)
                                 {//c'è dato , lo aggiungo
-                                // A group is added only when a period with a different date
-                                // arrives. HoursPeriodsList then starts afresh for the new day.
+                                // A group is added when a period with a different date arrives
+                                // (the last one after the loop). HoursPeriodsList then starts
+                                // afresh for the new day.
                                 HoursWeatherList.Add(HoursPeriodsList);
                                 // e svuoto  
                                 HoursPeriodsList = new OpenHoursCollection();
@@ -320,6 +321,7 @@ namespace MelraRen
                         HoursPeriodsList.HoursWeathr.Add(newPeriod);
                         } 
                     while (reader.ReadToFollowing("time"));
+                    HoursWeatherList.Add(HoursPeriodsList);
                     //-- Saved Meteo 3 ore --
                     ModMain.savedWeathersOpen = new ObservableCollection<OpenHoursCollection>();
                     // The global copy holds the same day groups and is filled before the save, as

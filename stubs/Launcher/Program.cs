@@ -146,6 +146,7 @@ namespace MelraRen.Launcher
                         }
                         else if (v is ImageButton || v is Button) buttons.Add(name);
                         else if (v is TextView t && name != null && t.Text.Length > 0) sb.AppendLine("[" + name + "] " + t.Text.Replace("\n", "\n    "));
+                        else if (v is EditText et && name != null && et.Text.Length == 0) sb.AppendLine("[" + name + "] (" + et.Hint + ")");
                         else if (v.GetType().Namespace == "MelraRen")
                             foreach (var d in v.Draw(v.Width, v.Width).Drawn) sb.AppendLine("  chart: " + d);
                     }

@@ -62,7 +62,7 @@ namespace MelraRen.Tests
                 {
                     foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
                         if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    type.TypeInitializer?.Invoke(null, null);
+                    RunInitializer(type);
                 }
                 Phone.Reset();
                 Android.Gms.Location.LocationServices.Reset();
@@ -72,6 +72,22 @@ namespace MelraRen.Tests
                 PopupMenu.Showing = null;
                 Toast.Shown.Clear();
             });
+        }
+
+        /// <summary>
+        /// Runs the type's field initializers again. TypeInitializer.Invoke does nothing once the
+        /// type is initialized, so the initializer's code is called directly.
+        /// </summary>
+        static void RunInitializer(Type type)
+        {
+            if (type.TypeInitializer == null) return;
+            var init = new System.Reflection.Emit.DynamicMethod("init", null, Type.EmptyTypes, typeof(PhoneRunner).Module, true);
+            var il = init.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Ldc_I8, (long)type.TypeInitializer.MethodHandle.GetFunctionPointer());
+            il.Emit(System.Reflection.Emit.OpCodes.Conv_I);
+            il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, CallingConventions.Standard, null, Type.EmptyTypes, null);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            ((Action)init.CreateDelegate(typeof(Action)))();
         }
 
         public static void Ui(Action action) { Looper.MainLooper.Run(action); }

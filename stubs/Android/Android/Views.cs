@@ -140,14 +140,18 @@ namespace Android.Views
         View Build(XElement e)
         {
             string name = e.Name.LocalName;
+            name = name.Substring(name.LastIndexOf('.') + 1);   // android.support.v4.view.ViewPager
             var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(View).IsAssignableFrom(t)
-                && (t.Namespace == "Android.Widget" || t.Namespace == "Android.Views")) ?? typeof(ViewGroup);
+                && (t.Namespace == "Android.Widget" || t.Namespace == "Android.Views" || t.Namespace == "Android.Support.V4.View")) ?? typeof(ViewGroup);
             var view = (View)Activator.CreateInstance(type, context);
             string id = (string)e.Attribute(A + "id");
             if (id != null) view.Id = Android.Content.Res.Resources.IdOf("id", id.Substring(id.IndexOf('/') + 1));
             string text = (string)e.Attribute(A + "text");
             if (text != null && view is Android.Widget.TextView tv)
                 tv.Text = text.StartsWith("@string/") ? context.Resources.GetString(Android.Content.Res.Resources.IdOf("string", text.Substring(8))) : text;
+            string hint = (string)e.Attribute(A + "hint");
+            if (hint != null && view is Android.Widget.TextView th)
+                th.Hint = hint.StartsWith("@string/") ? context.Resources.GetString(Android.Content.Res.Resources.IdOf("string", hint.Substring(8))) : hint;
             switch ((string)e.Attribute(A + "visibility"))
             {
                 case "gone": view.Visibility = ViewStates.Gone; break;

@@ -1,0 +1,210 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Android.Support.V4.View;
+using Android.Views;
+using Android.Widget;
+using Xunit;
+using static MelraRen.Tests.PhoneRunner;
+
+namespace MelraRen.Tests
+{
+    /// <summary>
+    /// The weather screen from the main screen's weather button: forecast at the boat, place
+    /// search, saved places, hourly pages and chart; and OpenForecast's night icons.
+    /// </summary>
+    public class WeatherTests
+    {
+        const double BoatLat = 44.40, BoatLon = 8.93;
+
+        static T Find<T>(int id) where T : View
+        {
+            T view = null;
+            Ui(() => view = Current?.ContentView?.FindViewById<T>(id));
+            return view;
+        }
+
+        static bool ForecastShown(string place)
+        {
+            return WaitFor(() => Current is WeatherPrefActivity
+                && Find<ViewPager>(Resource.Id.weatherPager).Visibility == ViewStates.Visible
+                && Find<TextView>(Resource.Id.dtvl_gps)?.Text.StartsWith(place + ",") == true);
+        }
+
+        static void OpenWeather()
+        {
+            Start();
+            Fix(BoatLat, BoatLon);
+            Click(Resource.Id.BtnWeathr);
+        }
+
+        static void Page(int n)
+        {
+            Ui(() => Current.ContentView.Descendants().OfType<ViewPager>().First().CurrentItem = n);
+            Settle(50);
+        }
+
+        static int Rows(int listId) { int n = 0; Ui(() => n = Find<ListView>(listId).Rows().Count); return n; }
+
+        static void Search(string name, string country)
+        {
+            Click(Resource.Id.btnPlaces);
+            Ui(() => { Find<EditText>(Resource.Id.txtLocName).Text = name; Find<EditText>(Resource.Id.txtLocCtry).Text = country; });
+            Click(Resource.Id.btnSearch);
+        }
+
+        static void PickPlace(string name, string country)
+        {
+            Search(name, country);
+            Assert.True(WaitFor(() => Current is LocationActivity && Find<ListView>(Resource.Id.View_scrollView).Rows().Count > 0));
+            Ui(() => Find<ListView>(Resource.Id.View_scrollView).Select(0));
+        }
+
+        static string Message()
+        {
+            string s = null;
+            Ui(() => { var t = Find<TextView>(Resource.Id.txtMessage); s = t != null && t.Visibility == ViewStates.Visible ? t.Text : null; });
+            return s;
+        }
+
+        [Fact]
+        public void BoatForecastHasFourPagesWithSunAndMoonOfThePlace()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Assert.Equal(Str(Resource.String.weatherPage0), Text(Resource.Id.dtvl_name));
+            Assert.True(Rows(Resource.Id.list) > 0);
+            Page(1);
+            Assert.Equal(15, Rows(Resource.Id.list));
+
+            var astro = new AstroTime(BoatLat, BoatLon, DateTime.Today);
+            Page(2);
+            Assert.Equal(astro.sunriseHour, Text(Resource.Id.Text_10));
+            Assert.Equal(astro.sunsetsHour, Text(Resource.Id.Text_11));
+            Page(3);
+            Assert.Equal(astro.moonrisHour, Text(Resource.Id.Text_62));
+            Assert.Equal(astro.moonsetHour, Text(Resource.Id.Text_63));
+            Assert.Equal(ModUtil.DrawableIdLoader(astro.moonphsIcon), Find<ImageView>(Resource.Id.imgcmoon).ImageResource);
+        }
+
+        [Fact]
+        public void FailedFetchShowsAMessage()
+        {
+            Start();
+            Fix(BoatLat, BoatLon);
+            Services.ServiceHost.Route("http://127.0.0.1:1/");
+            try
+            {
+                Click(Resource.Id.BtnWeathr);
+                Assert.True(WaitFor(() => Message() == Str(Resource.String.weatherErrLoad)));
+            }
+            finally
+            {
+                Services.ServiceHost.StartAndRoute();
+            }
+        }
+
+        [Fact]
+        public void PickedPlaceGetsItsForecast()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            PickPlace("Genoa", "Italy");
+            Assert.True(ForecastShown("Genoa"));
+            Assert.Equal("44.4056", ModMain.loc_Latitude);
+            Assert.True(Rows(Resource.Id.list) > 0);
+        }
+
+        [Theory]
+        [InlineData("", "weatherNoName")]
+        [InlineData("Atlantis", "weatherNoPlace")]
+        public void SearchWithoutAPlaceComesBackWithAMessage(string name, string message)
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Search(name, "");
+            Assert.True(WaitFor(() => Current is WeatherPrefActivity && Message() == ModUtil.StringLoader(message)));
+        }
+
+        [Fact]
+        public void PickedPlaceIsListedOnTheNextVisitAndShowsItsForecast()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            PickPlace("Split", "");
+            Assert.True(ForecastShown("Split"));
+
+            Start(keepStorage: true);
+            Fix(BoatLat, BoatLon);
+            Click(Resource.Id.BtnWeathr);
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Click(Resource.Id.btnPlaces);
+            string heading = null;
+            Ui(() => heading = Find<ListView>(Resource.Id.listPrefs).Rows().Single().FindViewById<TextView>(Resource.Id.Heading).Text);
+            Assert.Equal("Split", heading);
+            Ui(() => Find<ListView>(Resource.Id.listPrefs).Select(0));
+            Assert.True(ForecastShown("Split"));
+        }
+
+        [Fact]
+        public void HoursButtonOpensOnePagePerDayWithAllPeriods()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Click(Resource.Id.btnHrc);
+            Assert.True(WaitFor(() => Current is WeatherHours));
+
+            var days = ModMain.savedWeathersOpen;
+            // The service gives five days of 3-hourly periods: the last, partial day too.
+            Assert.Equal(40, days.Sum(d => d.HoursWeathr.Count));
+            Assert.Equal(days.Count, Find<ViewPager>(Resource.Id.hoursPager).Adapter.Count);
+            Page(days.Count - 1);
+            Assert.Equal(days.Last().dateofday, Text(Resource.Id.dtvl_name));
+            Assert.Equal(days.Last().HoursWeathr.Count, Rows(Resource.Id.list));
+        }
+
+        [Fact]
+        public void ChartButtonDrawsTheTemperaturesOverTime()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Click(Resource.Id.btnShwCh);
+            Assert.True(WaitFor(() => Current is ChartActivity));
+
+            var temps = ModMain.savedWeathersOpen.SelectMany(d => d.HoursWeathr).Select(p => p.curr_temp).ToList();
+            double max = temps.Max(t => double.Parse(t.Substring(0, t.IndexOf('°')), CultureInfo.CurrentCulture));
+            Android.Graphics.Canvas canvas = null;
+            Ui(() => canvas = ((ViewGroup)Find<View>(Resource.Id.chartWeather)).GetChildAt(0).Draw(1080, 1080));
+            Assert.Equal(temps.Count - 1, canvas.Drawn.Count(d => d.StartsWith("line") && d.EndsWith("#FFFF0000")));
+            Assert.Contains(canvas.Drawn, d => d.EndsWith("\"" + (max + 1).ToString("0") + temps[0].Substring(temps[0].IndexOf('°')) + "\""));
+        }
+
+        /// <summary>
+        /// A 3-hourly period is night before the sunrise hour or after the sunset hour; "-" (no
+        /// such event) makes no hour night on that side.
+        /// </summary>
+        [Theory]
+        [InlineData("06:45", "18:30", new[] { 0, 3, 21 })]
+        [InlineData("-", "18:30", new[] { 21 })]
+        [InlineData("-", "-", new int[0])]
+        public void HourlyPeriodsOutsideDaylightGetTheNightIcon(string sunrise, string sunset, int[] nightHours)
+        {
+            Start();
+            ModMain.loc_Latitude = "44.4000";
+            ModMain.loc_Longitud = "8.9300";
+            ModMain.loc_Save = "test";
+            ModMain.geoWeathr = new PointLocation(BoatLat, BoatLon, 0);
+            ModMain.astroTime = new AstroTime(BoatLat, BoatLon, DateTime.Today) { sunriseHour = sunrise, sunsetsHour = sunset };
+            var forecast = new OpenForecast();
+            forecast.GetOpenHourWeather();
+            Assert.True(WaitFor(() => ModMain.openHours || forecast.hourWeatherKo));
+            Assert.False(forecast.hourWeatherKo);
+
+            foreach (var period in ModMain.savedWeathersOpen.SelectMany(d => d.HoursWeathr))
+            {
+                int hour = DateTime.Parse(period.curr_time, ModMain.cultInfo).Hour;
+                Assert.Equal(nightHours.Contains(hour), period.iconStrng.EndsWith("_night"));
+            }
+        }
+    }
+}
