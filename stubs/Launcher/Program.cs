@@ -147,7 +147,10 @@ namespace MelraRen.Launcher
                                 sb.AppendLine("  " + i + ": " + string.Join(" | ", rows[i].Descendants().OfType<TextView>().Where(t => t.Text.Length > 0).Select(t => t.Text.Replace("\n", " / "))));
                         }
                         else if (v is ImageButton || v is Button) buttons.Add(name);
-                        else if (v is TextView t && name != null && (t.Text.Length > 0 || Red(t))) sb.AppendLine("[" + name + "] " + t.Text.Replace("\n", "\n    ") + (Red(t) ? "  (red)" : ""));
+                        else if (v is TextView t && name != null && (t.Text.Length > 0 || Red(t) || t is EditText))
+                            sb.AppendLine("[" + name + "] " + (t.Text.Length == 0 && t is EditText ? "(" + t.Hint + ")" : t.Text.Replace("
+", "
+    ")) + (Red(t) ? "  (red)" : ""));
                         else if (v.GetType().Namespace == "MelraRen")
                         {
                             // The texts drawn, and the other drawing calls counted by kind and colour.
