@@ -2228,12 +2228,12 @@ namespace MelraRen
                     vercell = 5;
                     horcell = 6;
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 10, 2) + Math.Pow(dimLon / 20, 2));
-                    diststfr = Math.Atan( dimLon / (dimLat *2));
+                    diststfr = Math.Atan( dimLat * 2 / dimLon);
                 }
                 else
                 {
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 20, 2) + Math.Pow(dimLon / 10, 2));
-                    diststfr = Math.Atan( dimLon * 2 / dimLat);
+                    diststfr = Math.Atan( dimLat / (dimLon * 2));
                 }
 
                 PointLocation Point1 = new PointLocation(latlnSW.Latitude, latlnSW.Longitude, 0);

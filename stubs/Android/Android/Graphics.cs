@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android (Android.Graphics, Android.Graphics.Drawables, Android.Util,
-// Android.Text): colours, bitmaps of a size, and a canvas that keeps what is drawn as a list of
-// texts and lines (a renderer is not rebuilt).
+// Android.Text): colours, bitmaps of a size, and a canvas that keeps what is drawn, in its bitmap,
+// as a list of texts and lines (a renderer is not rebuilt).
 using System;
 using System.Collections.Generic;
 
@@ -37,10 +37,12 @@ namespace Android.Graphics
         public int Width { get; private set; }
         public int Height { get; private set; }
         Config config;
+        /// <summary>What canvases drew on this bitmap (e.g. a marker's label).</summary>
+        public readonly List<string> Drawn = new List<string>();
 
         public static Bitmap CreateBitmap(int width, int height, Config config) { return new Bitmap { Width = width, Height = height, config = config }; }
         public Config GetConfig() { return config; }
-        public Bitmap Copy(Config config, bool isMutable) { return CreateBitmap(Width, Height, config); }
+        public Bitmap Copy(Config config, bool isMutable) { var copy = CreateBitmap(Width, Height, config); copy.Drawn.AddRange(Drawn); return copy; }
 
         public class Config : Java.Lang.Object
         {
@@ -102,10 +104,11 @@ namespace Android.Graphics
     /// <summary>Keeps each drawing call as a line of text: what the Launcher prints.</summary>
     public class Canvas : Java.Lang.Object
     {
-        public Canvas(Bitmap bitmap) { Width = bitmap.Width; Height = bitmap.Height; }
+        public Canvas(Bitmap bitmap) { Width = bitmap.Width; Height = bitmap.Height; Drawn = bitmap.Drawn; }
         public int Width { get; }
         public int Height { get; }
-        public readonly List<string> Drawn = new List<string>();
+        /// <summary>The drawing calls, kept in the bitmap drawn on.</summary>
+        public readonly List<string> Drawn;
         public void DrawText(string text, float x, float y, Paint paint) { Drawn.Add($"text {x:0},{y:0} \"{text}\""); }
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { Drawn.Add($"line {startX:0},{startY:0} {stopX:0},{stopY:0} {paint.Color}"); }
         public void DrawRect(float left, float top, float right, float bottom, Paint paint) { Drawn.Add($"rect {left:0},{top:0} {right:0},{bottom:0} {paint.Color}"); }

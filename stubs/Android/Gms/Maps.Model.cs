@@ -128,12 +128,14 @@ namespace Android.Gms.Maps.Model
         }
     }
 
-    /// <summary>A marker image; the stand-in draws nothing, so it only says where it came from.</summary>
+    /// <summary>A marker image; the stand-in draws nothing, so it only says where it came from and what text was drawn on it.</summary>
     public sealed class BitmapDescriptor : Java.Lang.Object
     {
-        internal BitmapDescriptor(string source) { Source = source; }
+        internal BitmapDescriptor(string source, string text = null) { Source = source; Text = text; }
         /// <summary>E.g. "drawable/Anchor", "bitmap 96x96" or "default".</summary>
         public string Source { get; }
+        /// <summary>The texts drawn on a bitmap icon (e.g. a depth), or null.</summary>
+        public string Text { get; }
         public override string ToString() { return Source; }
     }
 
@@ -147,7 +149,9 @@ namespace Android.Gms.Maps.Model
 
         public static BitmapDescriptor FromBitmap(Android.Graphics.Bitmap image)
         {
-            return new BitmapDescriptor(image == null ? "bitmap null" : "bitmap " + image.Width + "x" + image.Height);
+            if (image == null) return new BitmapDescriptor("bitmap null");
+            var texts = image.Drawn.Where(d => d.StartsWith("text ")).Select(d => d.Substring(d.IndexOf('"') + 1).TrimEnd('"')).ToList();
+            return new BitmapDescriptor("bitmap " + image.Width + "x" + image.Height, texts.Count == 0 ? null : string.Join(" ", texts));
         }
 
         public static BitmapDescriptor DefaultMarker() { return new BitmapDescriptor("default"); }
@@ -218,9 +222,10 @@ namespace Android.Gms.Maps.Model
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "marker {0} \"{1}\" at {2:0.00000},{3:0.00000}{4}{5}{6}",
+            return string.Format(CultureInfo.InvariantCulture, "marker {0} \"{1}\" at {2:0.00000},{3:0.00000}{4}{5}{6}{7}",
                 Id, title, position.Latitude, position.Longitude, visible ? "" : " hidden", draggable ? " draggable" : "",
-                string.IsNullOrEmpty(snippet) ? "" : " snippet \"" + snippet.Replace("\n", "\\n") + "\"");
+                string.IsNullOrEmpty(snippet) ? "" : " snippet \"" + snippet.Replace("\n", "\\n") + "\"",
+                Icon?.Text == null ? "" : " label \"" + Icon.Text + "\"");
         }
     }
 
