@@ -140,7 +140,6 @@ namespace MelraRen
         // Close_App only unhooks and disposes the timer while it is still enabled. A timer that
         // was already stopped by a finished search stays subscribed.
         Close_App();
-        FinishAndRemoveTask();
     }
 
     private void Close_App()

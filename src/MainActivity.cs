@@ -1390,7 +1390,7 @@ namespace MelraRen
                 .Draggable(true));
                 puntoPin[ModMain.numPoints].SetInfoWindowAnchor(0.5f, 0.5f);
                 puntoPin[ModMain.numPoints].HideInfoWindow();
-                show_Pin[ModMain.numPoints] = true;
+                show_Pin[ModMain.numPoints] = false;
                 puntoPin[ModMain.numPoints].Tag = new MyJavaConvert<int>(ModMain.numPoints + 1);
 
                 if (ModMain.numPoints == 0)
@@ -1476,6 +1476,7 @@ namespace MelraRen
                 LinePilot = null;
                 pilotCollection = new List<LatLng>();
                 ModMain.PilotInfoList = new RouteListInfo();
+                totalRoute = 0;
                 newNumPoint = 0;
 
                 for (int c = 0; c < ModMain.numPoints; c++)

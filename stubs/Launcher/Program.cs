@@ -153,7 +153,7 @@ namespace MelraRen.Launcher
                 }
                 var map = GoogleMap.Current;
                 if (map != null && act is MainActivity)
-                    sb.Append(map.Describe());
+                    sb.AppendLine(map.Describe());
                 foreach (var d in AlertDialog.Showing)
                     sb.AppendLine("dialog: " + d.Title + ": " + d.Message + "  [" + string.Join("] [", d.Buttons.Select(b => b.Key)) + "]");
                 if (PopupMenu.Showing != null) sb.AppendLine("menu: [" + string.Join("] [", PopupMenu.Showing.Titles) + "]");
