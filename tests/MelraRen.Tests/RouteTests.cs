@@ -17,21 +17,10 @@ namespace MelraRen.Tests
     {
         static GoogleMap Map { get { return GoogleMap.Current; } }
 
-        /// <summary>
-        /// Start, then the ellipsoid back: PhoneRunner.Stop zeroes every static field and cannot run
-        /// the static initializers again, so Geo3D.Ragmax/Ragmin would stay 0 and every distance NaN.
-        /// The app loads the same values through GeoDatum.DatumGPS.
-        /// </summary>
-        static void StartApp()
-        {
-            Start();
-            Ui(() => GeoDatum.DatumGPS("WGS84"));
-        }
-
         /// <summary>The app started, a first fix, the route panel open.</summary>
         static void OpenRoutePanel()
         {
-            StartApp();
+            Start();
             Fix(44.40, 8.93);
             Assert.True(WaitFor(() => Map.Markers.Any(m => m.Title == "Boat")));
             Click(Resource.Id.BtnPilote);
@@ -295,7 +284,7 @@ namespace MelraRen.Tests
             Click(Resource.Id.BtnSavRut);
             Assert.Contains(Str(Resource.String.GPSalarm), Text(Resource.Id.TxtMessage));
 
-            StartApp();
+            Start();
             Ui(() => ModMain.MinitSaveRoute = true);
             Fix(44.40, 8.93);
             Assert.True(WaitFor(() => Map.Markers.Any(m => m.Title == "Boat")));
