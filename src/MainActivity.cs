@@ -551,12 +551,6 @@ namespace MelraRen
 
         private void Initialize_BoatPilot()
         {
-            ModMain.BoatPilotPro = false;
-            if (ModMain.MinitPro) { ModMain.BoatPilotPro = ModMain.MinitPro; }
-
-            numTotSonar = ModMain.numTotSonar;
-            if (!ModMain.BoatPilotPro) { numTotSonar = 800; }
-
             pntsOnMap = false;          // cambia con button BtnPointF
             sonarPinsSet = false;
             pin_Select = false;
@@ -990,7 +984,9 @@ namespace MelraRen
                 TxtMessage.Text = ModUtil.StringLoader("TxtSonar") + " . . . ";
                 return;
             }
-            // limite soglia scandagli:
+            // limite soglia scandagli (Pro is the billing check's answer, which comes after the start):
+            numTotSonar = ModMain.numTotSonar;
+            if (!ModMain.BoatPilotPro) { numTotSonar = 800; }
             if (ModMain.MinitNumSonar >= numTotSonar)
             {
                 TxtMessage.SetBackgroundColor(Android.Graphics.Color.Red);

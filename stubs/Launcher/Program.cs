@@ -144,6 +144,8 @@ namespace MelraRen.Launcher
                             for (int i = 0; i < rows.Count; i++)
                                 sb.AppendLine("  " + i + ": " + string.Join(" | ", rows[i].Descendants().OfType<TextView>().Where(t => t.Text.Length > 0).Select(t => t.Text.Replace("\n", " / "))));
                         }
+                        else if (v is CheckBox c) sb.AppendLine("[" + name + "] " + (c.Checked ? "[x] " : "[ ] ") + c.Text);
+                        else if (v is Button b && b.Text.Length > 0) sb.AppendLine("[" + name + "] (" + b.Text + ")");
                         else if (v is ImageButton || v is Button) buttons.Add(name);
                         else if (v is TextView t && name != null && t.Text.Length > 0) sb.AppendLine("[" + name + "] " + t.Text.Replace("\n", "\n    "));
                         else if (v.GetType().Namespace == "MelraRen")
@@ -153,7 +155,7 @@ namespace MelraRen.Launcher
                 }
                 var map = GoogleMap.Current;
                 if (map != null && act is MainActivity)
-                    sb.Append(map.Describe());
+                    sb.AppendLine(map.Describe());
                 foreach (var d in AlertDialog.Showing)
                     sb.AppendLine("dialog: " + d.Title + ": " + d.Message + "  [" + string.Join("] [", d.Buttons.Select(b => b.Key)) + "]");
                 if (PopupMenu.Showing != null) sb.AppendLine("menu: [" + string.Join("] [", PopupMenu.Showing.Titles) + "]");

@@ -140,8 +140,9 @@ namespace Android.Views
         View Build(XElement e)
         {
             string name = e.Name.LocalName;
+            name = name.Substring(name.LastIndexOf('.') + 1);   // android.support.v4.view.ViewPager
             var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(View).IsAssignableFrom(t)
-                && (t.Namespace == "Android.Widget" || t.Namespace == "Android.Views")) ?? typeof(ViewGroup);
+                && (t.Namespace == "Android.Widget" || t.Namespace == "Android.Views" || t.Namespace == "Android.Support.V4.View")) ?? typeof(ViewGroup);
             var view = (View)Activator.CreateInstance(type, context);
             string id = (string)e.Attribute(A + "id");
             if (id != null) view.Id = Android.Content.Res.Resources.IdOf("id", id.Substring(id.IndexOf('/') + 1));
