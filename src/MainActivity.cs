@@ -990,7 +990,10 @@ namespace MelraRen
                 TxtMessage.Text = ModUtil.StringLoader("TxtSonar") + " . . . ";
                 return;
             }
-            // limite soglia scandagli:
+            // limite soglia scandagli: Pro is the billing check's answer, which comes after the start
+            // (a restored purchase lifts it in the same trip)
+            numTotSonar = ModMain.numTotSonar;
+            if (!ModMain.BoatPilotPro) { numTotSonar = 800; }
             if (ModMain.MinitNumSonar >= numTotSonar)
             {
                 TxtMessage.SetBackgroundColor(Android.Graphics.Color.Red);

@@ -68,7 +68,7 @@ namespace MelraRen.Tests
             Ui(() =>
             {
                 foreach (var (f, value) in initial)
-                    f.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(value.GetType()) : value);
+                    f.SetValue(null, value is System.Collections.ICollection && !(value is Array) ? Activator.CreateInstance(value.GetType()) : value);
                 Phone.Reset();
                 Android.Gms.Location.LocationServices.Reset();
                 Android.Hardware.SensorManager.Reset();
