@@ -28,7 +28,6 @@ namespace Xamarin.InAppBilling
     public static class ItemType
     {
         public const string InAppPurchase = "inapp";
-        public const string Subscription = "subs";
     }
 
     public enum InAppBillingErrorType

@@ -169,7 +169,6 @@ namespace MelraRen.Launcher
                     sb.AppendLine("dialog: " + d.Title + ": " + d.Message + "  [" + string.Join("] [", d.Buttons.Select(b => b.Key)) + "]");
                 if (PopupMenu.Showing != null) sb.AppendLine("menu: [" + string.Join("] [", PopupMenu.Showing.Titles) + "]");
                 if (Phone.Prompt != null) sb.AppendLine("system: Allow MelraRen to access this device's location?  [Allow] [Deny]");
-                if (Toast.Shown.Count > 0) { sb.AppendLine("toast: " + string.Join(" / ", Toast.Shown)); Toast.Shown.Clear(); }
                 if (Phone.SoundsPlayed.Count > 0) { sb.AppendLine("sounds: " + string.Join(", ", Phone.SoundsPlayed)); Phone.SoundsPlayed.Clear(); }
                 if (Phone.PagesOpened.Count > 0) { sb.AppendLine("opened: " + string.Join("\n        ", Phone.PagesOpened)); Phone.PagesOpened.Clear(); }
             });

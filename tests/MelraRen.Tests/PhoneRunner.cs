@@ -75,7 +75,6 @@ namespace MelraRen.Tests
                 Xamarin.InAppBilling.InAppBillingServiceConnection.ResetForTest();
                 AlertDialog.Showing.Clear();
                 PopupMenu.Showing = null;
-                Toast.Shown.Clear();
             });
         }
 

@@ -174,7 +174,7 @@ namespace MelraRen.Tests
             var temps = ModMain.savedWeathersOpen.SelectMany(d => d.HoursWeathr).Select(p => p.curr_temp).ToList();
             double max = temps.Max(t => double.Parse(t.Substring(0, t.IndexOf('°')), CultureInfo.CurrentCulture));
             Android.Graphics.Canvas canvas = null;
-            Ui(() => canvas = ((ViewGroup)Find<View>(Resource.Id.chartWeather)).GetChildAt(0).Draw(1080, 1080));
+            Ui(() => canvas = ((ViewGroup)Find<View>(Resource.Id.chartWeather)).Children[0].Draw(1080, 1080));
             Assert.Equal(temps.Count - 1, canvas.Drawn.Count(d => d.StartsWith("line") && d.EndsWith("#FFFF0000")));
             Assert.Contains(canvas.Drawn, d => d.EndsWith("\"" + (max + 1).ToString("0") + temps[0].Substring(temps[0].IndexOf('°')) + "\""));
         }

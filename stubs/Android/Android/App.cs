@@ -41,11 +41,9 @@ namespace Android.App
         public Application Application { get { return (Application)Application.Context; } }
         public Android.Views.LayoutInflater LayoutInflater { get { return new Android.Views.LayoutInflater(this); } }
         public Android.Views.IWindowManager WindowManager { get { return new Android.Views.WindowManagerImpl(); } }
-        public Android.Views.Window Window { get; } = new Android.Views.Window();
         public Android.Views.View ContentView { get; private set; }
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed { get; private set; }
-        public Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }
 
         /// <summary>Creates the activity of the intent's type and runs it, pausing the one below.</summary>
         internal static void Launch(Android.Content.Intent intent, Activity caller)
@@ -96,7 +94,6 @@ namespace Android.App
         public Android.Views.View FindViewById(int id) { return FindViewById<Android.Views.View>(id); }
 
         public override void StartActivity(Android.Content.Intent intent) { Launch(intent, this); }
-        public void StartActivityForResult(Android.Content.Intent intent, int requestCode) { Launch(intent, this); }
 
         public void RunOnUiThread(Action action) { Android.OS.Looper.MainLooper.Post(action); }
 
@@ -122,8 +119,6 @@ namespace Android.App
             if (Stack.FirstOrDefault() == this) foreach (var a in Stack.ToArray()) a.Finish();
             else Finish();
         }
-        public void FinishAffinity() { FinishAndRemoveTask(); }
-        public bool MoveTaskToBack(bool nonRoot) { return true; }
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {
@@ -132,7 +127,6 @@ namespace Android.App
 
         public bool ShouldShowRequestPermissionRationale(string permission) { return false; }
 
-        public void SetResult(Result resultCode) { }
     }
 
     /// <summary>A dialog: kept as state that the Launcher shows and presses.</summary>
@@ -165,10 +159,8 @@ namespace Android.App
             public Builder SetTitle(int resId) { dialog.Title = Application.Context.GetString(resId); return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
             public Builder SetIcon(int resId) { return this; }
-            public Builder SetCancelable(bool cancelable) { dialog.Cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add(new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler)); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add(new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler)); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add(new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler)); return this; }
             public AlertDialog Create() { return dialog; }
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }

@@ -34,7 +34,6 @@ namespace Android.Content
         public const string ConnectivityService = "connectivity";
         public const string SensorService = "sensor";
         public const string WindowService = "window";
-        public const string LocationService = "location";
     }
 
     public class ContextWrapper : Context { }
@@ -56,8 +55,6 @@ namespace Android.Content
         public Android.Net.Uri Data { get; set; }
         public ActivityFlags Flags { get; set; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent SetData(Android.Net.Uri uri) { Data = uri; return this; }
     }
 }
 

@@ -17,18 +17,15 @@ namespace Android.Graphics
         public int ToArgb() { return (A << 24) | (R << 16) | (G << 8) | B; }
         public static implicit operator int(Color c) { return c.ToArgb(); }
         public static Color Argb(int alpha, int red, int green, int blue) { return new Color(alpha, red, green, blue); }
-        public static Color Rgb(int red, int green, int blue) { return new Color(red, green, blue); }
         public static Color Black { get { return new Color(0, 0, 0); } }
         public static Color White { get { return new Color(255, 255, 255); } }
         public static Color Red { get { return new Color(255, 0, 0); } }
         public static Color Blue { get { return new Color(0, 0, 255); } }
-        public static Color Green { get { return new Color(0, 128, 0); } }
         public static Color Yellow { get { return new Color(255, 255, 0); } }
         public static Color Cyan { get { return new Color(0, 255, 255); } }
         public static Color Orange { get { return new Color(255, 165, 0); } }
         public static Color LightGray { get { return new Color(211, 211, 211); } }
         public static Color Gray { get { return new Color(128, 128, 128); } }
-        public static Color Transparent { get { return new Color(0, 0, 0, 0); } }
         public override string ToString() { return "#" + ToArgb().ToString("X8"); }
     }
 
@@ -47,7 +44,6 @@ namespace Android.Graphics
         public class Config : Java.Lang.Object
         {
             public static readonly Config Argb8888 = new Config();
-            public static readonly Config Rgb565 = new Config();
         }
     }
 
@@ -132,7 +128,6 @@ namespace Android.Util
     }
 
     public enum DisplayMetricsDensity { Low = 120, Medium = 160, High = 240, Xhigh = 320, Xxhigh = 480 }
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
 
     public static class Log
     {
@@ -162,7 +157,6 @@ namespace Android.Animation
         public Java.Lang.Object AnimatedValue { get; private set; }
         public event EventHandler<AnimatorUpdateEventArgs> Update;
         public event EventHandler AnimationEnd;
-        public static ValueAnimator OfInt(params int[] values) { return new ValueAnimator { values = values }; }
         public void SetIntValues(params int[] values) { this.values = values; }
         public ValueAnimator SetDuration(long duration) { Duration = duration; return this; }
         public int RepeatCount { get; set; }

@@ -41,7 +41,6 @@ namespace Android.Hardware
         internal Sensor(SensorType type, string phoneName) { Type = type; PhoneName = phoneName; }
         public SensorType Type { get; }
         public string Name { get { return "MelraRen stand-in " + PhoneName + " sensor"; } }
-        public string Vendor { get { return "stand-in"; } }
         /// <summary>The name of the reading in Android.Phone.Sensors.</summary>
         internal string PhoneName { get; }
         public override bool Equals(object obj) { return obj is Sensor s && s.Type == Type; }
@@ -98,12 +97,6 @@ namespace Android.Hardware
             return HasReading(name) ? new Sensor(type, name) : null;
         }
 
-        public IList<Sensor> GetSensorList(SensorType type)
-        {
-            var all = new[] { SensorType.Pressure, SensorType.Temperature, SensorType.Orientation, SensorType.RelativeHumidity, SensorType.AmbientTemperature };
-            return all.Where(t => type == SensorType.All || t == type).Select(GetDefaultSensor).Where(s => s != null).ToList();
-        }
-
         /// <summary>Listens to a sensor: the current reading comes at once (posted to the UI thread), then each change.</summary>
         public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay samplingPeriod)
         {
@@ -145,12 +138,6 @@ namespace Android.Hardware
         }
 
         // ---------------- driver ----------------
-
-        /// <summary>The listeners registered now, with the phone name of their sensor (for the Launcher and tests).</summary>
-        public static IReadOnlyList<KeyValuePair<ISensorEventListener, string>> Listeners
-        {
-            get { lock (sync) return registered.Select(r => new KeyValuePair<ISensorEventListener, string>(r.Key, r.Value.PhoneName)).ToList(); }
-        }
 
         /// <summary>Forgets every listener (between tests).</summary>
         public static void Reset() { lock (sync) registered.Clear(); }

@@ -21,7 +21,6 @@ namespace Android.OS
         }
 
         public static Looper MainLooper { get { return main ?? (main = new Looper()); } }
-        public static Looper MyLooper() { return MainLooper.IsCurrentThread ? MainLooper : null; }
         public bool IsCurrentThread { get { return Thread.CurrentThread == thread; } }
 
         /// <summary>Work that failed on the UI thread; a real phone would crash with it.</summary>
@@ -72,9 +71,6 @@ namespace Android.OS
     public class Message : Java.Lang.Object
     {
         public int What { get; set; }
-        public int Arg1 { get; set; }
-        public int Arg2 { get; set; }
-        public Java.Lang.Object Obj { get; set; }
     }
 
     public class Handler : Java.Lang.Object
@@ -85,11 +81,6 @@ namespace Android.OS
         public virtual void HandleMessage(Message msg) { }
         public bool SendMessage(Message msg) { looper.Post(() => HandleMessage(msg)); return true; }
         public bool Post(Action action) { looper.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(t => looper.Post(action));
-            return true;
-        }
     }
 
     public class Bundle : Java.Lang.Object
@@ -97,12 +88,10 @@ namespace Android.OS
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void PutString(string key, string value) { values[key] = value; }
         public void PutInt(string key, int value) { values[key] = value; }
-        public void PutStringArray(string key, string[] value) { values[key] = value; }
         public string GetString(string key) { return GetString(key, null); }
         public string GetString(string key, string defaultValue) { return values.TryGetValue(key, out var v) ? v as string : defaultValue; }
         public int GetInt(string key) { return GetInt(key, 0); }
         public int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public string[] GetStringArray(string key) { return values.TryGetValue(key, out var v) ? v as string[] : null; }
     }
 
     public class LocaleList : Java.Lang.Object
@@ -110,16 +99,5 @@ namespace Android.OS
         readonly Java.Util.Locale locale;
         public LocaleList(Java.Util.Locale locale) { this.locale = locale; }
         public Java.Util.Locale Get(int index) { return locale; }
-        public int Size() { return 1; }
-    }
-
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29 }
-
-    public static class Build
-    {
-        public static class VERSION
-        {
-            public static BuildVersionCodes SdkInt { get { return BuildVersionCodes.Q; } }
-        }
     }
 }

@@ -72,15 +72,12 @@ namespace Android.Support.V4.App
         }
 
         public void CommitNowAllowingStateLoss() { foreach (var w in work) w(); }
-        public void CommitNow() { CommitNowAllowingStateLoss(); }
-        public int Commit() { Android.OS.Looper.MainLooper.Post(CommitNowAllowingStateLoss); return 0; }
     }
 
     /// <summary>Pages made with GetItem and built with OnCreateView; NotifyDataSetChanged asks GetItemPosition of each.</summary>
     public abstract class FragmentPagerAdapter : Java.Lang.Object
     {
         public const int PositionUnchanged = -1;
-        public const int PositionNone = -2;
         readonly FragmentManager manager;
         readonly Dictionary<int, Fragment> pages = new Dictionary<int, Fragment>();
         protected FragmentPagerAdapter(FragmentManager fm) { manager = fm; }
@@ -88,7 +85,6 @@ namespace Android.Support.V4.App
         public abstract int Count { get; }
         public abstract Fragment GetItem(int position);
         public virtual int GetItemPosition(Java.Lang.Object @object) { return PositionUnchanged; }
-        public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) { return null; }
 
         /// <summary>The page at a position, made and attached the first time it is shown.</summary>
         public Fragment Page(int position, Android.App.Activity activity)

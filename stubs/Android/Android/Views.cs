@@ -17,7 +17,6 @@ namespace Android.Views
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; } = true;
-        public bool Focusable { get; set; } = true;
         public float Rotation { get; set; }
         public float Alpha { get; set; } = 1;
         public ViewGroup Parent { get; internal set; }
@@ -31,7 +30,6 @@ namespace Android.Views
         public Android.Views.Animations.Animation Animation { get; private set; }
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
 
         /// <summary>Presses the view: the Launcher's "click".</summary>
         public bool PerformClick()
@@ -46,12 +44,9 @@ namespace Android.Views
         public virtual IEnumerable<View> Descendants() { yield return this; }
 
         public void SetBackgroundColor(Android.Graphics.Color color) { BackgroundColor = color; }
-        public void SetBackgroundResource(int resId) { }
         public void GetLocationOnScreen(int[] location) { location[0] = 0; location[1] = 600; }
         public void Invalidate() { }
         public void PostInvalidate() { }
-        public void RequestLayout() { }
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
         protected virtual void OnDraw(Android.Graphics.Canvas canvas) { }
@@ -71,14 +66,11 @@ namespace Android.Views
             Animation = animation;
             animation.Start();
         }
-        public void ClearAnimation() { Animation = null; }
 
-        public class LongClickEventArgs : EventArgs { public bool Handled { get; set; } = true; }
 
         public static class MeasureSpec
         {
             public static int GetSize(int measureSpec) { return measureSpec & 0x3fffffff; }
-            public static MeasureSpecMode GetMode(int measureSpec) { return (MeasureSpecMode)(measureSpec & unchecked((int)0xc0000000)); }
             public static int MakeMeasureSpec(int size, MeasureSpecMode mode) { return (size & 0x3fffffff) | (int)mode; }
         }
     }
@@ -89,8 +81,6 @@ namespace Android.Views
     {
         public ViewGroup(Android.Content.Context context) : base(context) { }
         public readonly List<View> Children = new List<View>();
-        public int ChildCount { get { return Children.Count; } }
-        public View GetChildAt(int index) { return Children[index]; }
         public virtual void AddView(View child) { Children.Add(child); child.Parent = this; }
         public void AddView(View child, LayoutParams layoutParams) { child.LayoutParameters = layoutParams; AddView(child); }
         public virtual void RemoveView(View child) { Children.Remove(child); child.Parent = null; }
@@ -111,8 +101,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
-            public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
             public int Height { get; set; }
@@ -176,15 +164,6 @@ namespace Android.Views
         IMenuItem GetItem(int index);
     }
 
-    public class Window : Java.Lang.Object
-    {
-        public void AddFlags(WindowManagerFlags flags) { }
-        public void ClearFlags(WindowManagerFlags flags) { }
-        public void SetSoftInputMode(SoftInput mode) { }
-    }
-
-    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024 }
-    [Flags] public enum SoftInput { StateHidden = 2, StateAlwaysHidden = 3 }
 
     public interface IWindowManager { Display DefaultDisplay { get; } }
 

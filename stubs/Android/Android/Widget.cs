@@ -19,15 +19,12 @@ namespace Android.Widget
         public Android.Text.InputTypes InputType { get; set; }
         public Android.Graphics.Color TextColor { get; private set; }
         public GravityFlags Gravity { get; set; }
-        public void SetText(string value, BufferType type) { Text = value; }
         public void SetWidth(int pixels) { LayoutParameters.Width = pixels; }
         public void SetSingleLine(bool singleLine) { }
         public void SetTextColor(Android.Graphics.Color color) { TextColor = color; }
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) { Typeface = tf; }
-        public void SetTextSize(Android.Util.ComplexUnitType unit, float size) { TextSize = size; }
         public event EventHandler TextChanged;
 
-        public enum BufferType { Normal, Spannable, Editable }
     }
 
     [Flags] public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Center = 17, CenterHorizontal = 1, CenterVertical = 16 }
@@ -45,7 +42,6 @@ namespace Android.Widget
         public ImageView(Android.Content.Context context) : base(context) { }
         public int ImageResource { get; private set; }
         public void SetImageResource(int resId) { ImageResource = resId; }
-        public void SetImageBitmap(Android.Graphics.Bitmap bm) { }
     }
 
     public class ImageButton : ImageView { public ImageButton(Android.Content.Context context) : base(context) { } }
@@ -55,7 +51,6 @@ namespace Android.Widget
         public ProgressBar(Android.Content.Context context) : base(context) { }
         public bool Indeterminate { get; set; } = true;
         public int Max { get; set; } = 100;
-        public int Progress { get; set; }
     }
 
     public class LinearLayout : ViewGroup { public LinearLayout(Android.Content.Context context) : base(context) { } }
@@ -130,15 +125,7 @@ namespace Android.Widget
         public abstract T this[int position] { get; }
     }
 
-    public enum ToastLength { Short = 0, Long = 1 }
 
-    public class Toast : Java.Lang.Object
-    {
-        public static readonly List<string> Shown = new List<string>();
-        string text;
-        public static Toast MakeText(Android.Content.Context context, string text, ToastLength duration) { return new Toast { text = text }; }
-        public void Show() { Shown.Add(text); }
-    }
 
     /// <summary>A popup menu: kept as state that the Launcher shows and picks by title.</summary>
     public class PopupMenu : Java.Lang.Object

@@ -11,14 +11,11 @@ namespace Android.Gms.Location
     public class LocationRequest : Java.Lang.Object
     {
         public const int PriorityHighAccuracy = 100;
-        public const int PriorityBalancedPowerAccuracy = 102;
-        public const int PriorityLowPower = 104;
-        public const int PriorityNoPower = 105;
 
         public LocationRequest() { }
         public static LocationRequest Create() { return new LocationRequest(); }
 
-        public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
+        public int Priority { get; private set; } = 102;
         public long Interval { get; private set; } = 3600000;
         public long FastestInterval { get; private set; } = 600000;
         public float SmallestDisplacement { get; private set; }
@@ -52,7 +49,6 @@ namespace Android.Gms.Location
 
         /// <summary>The fixes of this batch, oldest first.</summary>
         public IList<Android.Locations.Location> Locations { get { return locations; } }
-        public Android.Locations.Location LastLocation { get { return locations.Count == 0 ? null : locations[locations.Count - 1]; } }
     }
 
     public sealed class LocationAvailability : Java.Lang.Object
@@ -128,18 +124,6 @@ namespace Android.Gms.Location
         }
 
         // ---------------- drivers: the Launcher and tests play the GPS ----------------
-
-        /// <summary>The callbacks registered now (the app's requests).</summary>
-        public static IReadOnlyList<LocationCallback> Callbacks { get { lock (sync) return registered.Select(r => r.Key).ToList(); } }
-
-        /// <summary>The request a callback was registered with, or null.</summary>
-        public static LocationRequest RequestOf(LocationCallback callback)
-        {
-            lock (sync) return registered.FirstOrDefault(r => r.Key == callback).Value;
-        }
-
-        /// <summary>Whether the phone can get a position (location on); false while the GPS is off.</summary>
-        public static bool LocationAvailable { get { lock (sync) return available; } }
 
         /// <summary>Turns the phone's location on or off: each registered callback hears the change on the UI thread.</summary>
         public static void SetLocationAvailable(bool isAvailable)

@@ -99,7 +99,6 @@ namespace Android.Gms.Maps.Model
             return bearing % 360;
         }
 
-        public static CameraPosition FromLatLngZoom(LatLng target, float zoom) { return new CameraPosition(target, zoom, 0, 0); }
         public static Builder InvokeBuilder() { return new Builder(); }
         public static Builder InvokeBuilder(CameraPosition camera) { return new Builder(camera); }
 
@@ -154,7 +153,6 @@ namespace Android.Gms.Maps.Model
             return new BitmapDescriptor("bitmap " + image.Width + "x" + image.Height, texts.Count == 0 ? null : string.Join(" ", texts));
         }
 
-        public static BitmapDescriptor DefaultMarker() { return new BitmapDescriptor("default"); }
     }
 
     public sealed class MarkerOptions : Java.Lang.Object
@@ -213,7 +211,6 @@ namespace Android.Gms.Maps.Model
 
         public void SetIcon(BitmapDescriptor iconDescriptor) { Check(); Icon = iconDescriptor; }
         public void SetInfoWindowAnchor(float anchorU, float anchorV) { Check(); }
-        public bool IsInfoWindowShown { get { return map.InfoWindowMarker == this; } }
         public void ShowInfoWindow() { Check(); map.ShowInfoWindowOf(this); }
         public void HideInfoWindow() { Check(); map.HideInfoWindowOf(this); }
         public void Remove() { Check(); map.RemoveShape(this); }

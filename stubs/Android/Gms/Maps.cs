@@ -38,7 +38,7 @@ namespace Android.Gms.Maps
         internal GoogleMap(GoogleMapOptions options)
         {
             mapType = options?.mapType ?? MapTypeNormal;
-            camera = options?.camera?.Copy() ?? new CameraPosition(new LatLng(0, 0), MinZoom, 0, 0);
+            camera = new CameraPosition(new LatLng(0, 0), MinZoom, 0, 0);
             Current = this;
         }
 
@@ -227,7 +227,6 @@ namespace Android.Gms.Maps
         public IReadOnlyList<Circle> Circles { get { lock (sync) return shapes.OfType<Circle>().ToList(); } }
 
         /// <summary>The adapter the app set with SetInfoWindowAdapter (null: the default window).</summary>
-        public IInfoWindowAdapter InfoWindowAdapter { get { return adapter; } }
         /// <summary>The marker whose info window is open, or null.</summary>
         public Marker InfoWindowMarker { get; private set; }
         /// <summary>The view the adapter gave when the window was shown (null for the default window).</summary>
@@ -314,13 +313,6 @@ namespace Android.Gms.Maps
             Post(() => MoveCamera(new CameraUpdate(c => new CameraPosition(c.Target, zoom, c.Tilt, c.Bearing))));
         }
 
-        /// <summary>The user scrolls the map so that it centres on a point.</summary>
-        public void PanTo(LatLng target)
-        {
-            if (target == null) throw new ArgumentNullException(nameof(target));
-            Post(() => MoveCamera(new CameraUpdate(c => new CameraPosition(target, c.Zoom, c.Tilt, c.Bearing))));
-        }
-
         /// <summary>The map in a few lines: type, camera, visible box, markers, lines, circles, info window.</summary>
         public string Describe()
         {
@@ -358,10 +350,8 @@ namespace Android.Gms.Maps
     public sealed class GoogleMapOptions : Java.Lang.Object
     {
         internal int mapType = GoogleMap.MapTypeNormal;
-        internal CameraPosition camera;
 
         public GoogleMapOptions InvokeMapType(int mapType) { this.mapType = mapType; return this; }
-        public GoogleMapOptions InvokeCamera(CameraPosition camera) { this.camera = camera; return this; }
         public GoogleMapOptions InvokeRotateGesturesEnabled(bool enabled) { return this; }
         public GoogleMapOptions InvokeScrollGesturesEnabled(bool enabled) { return this; }
         public GoogleMapOptions InvokeCompassEnabled(bool enabled) { return this; }
