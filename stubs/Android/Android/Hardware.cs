@@ -10,18 +10,9 @@ namespace Android.Hardware
 {
     public enum SensorType
     {
-        All = -1,
-        Accelerometer = 1,
-        MagneticField = 2,
         Orientation = 3,
-        Gyroscope = 4,
-        Light = 5,
         Pressure = 6,
         Temperature = 7,
-        Proximity = 8,
-        Gravity = 9,
-        LinearAcceleration = 10,
-        RotationVector = 11,
         RelativeHumidity = 12,
         AmbientTemperature = 13,
     }
