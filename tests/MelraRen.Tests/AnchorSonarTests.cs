@@ -41,6 +41,8 @@ namespace MelraRen.Tests
             Assert.True(WaitFor(() => Current is MainActivity && Markers("Sonar").Length > 0, 8000));
             Assert.Equal(ViewStates.Visible, View<View>(Resource.Id.BtnUndock).Visibility);
             Assert.Equal(ViewStates.Gone, View<View>(Resource.Id.BtnAnchor).Visibility);
+            // The sonar's ship sound must end first: a player still playing skips the alarm.
+            Settle();
 
             ClearSounds();
             Fix(44.40003, 8.93);
