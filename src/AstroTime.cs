@@ -11,8 +11,7 @@ namespace MelraRen
     public class AstroTime
     {
         /// <summary>
-        /// Event times as "HH:mm" in the time zone given to the constructor (TimeZoneInfo.Local
-        /// unless one is passed), rounded to the minute. "-" means the event does not happen in
+        /// Event times as "HH:mm" in the phone's time zone, rounded to the minute. "-" means the event does not happen in
         /// that local day: midnight sun or polar night for the sun. The moon rises about 50 minutes
         /// later each day, so about once a month a day has no moonrise, and another no moonset.
         /// When an event happens twice in a day, the first one is kept.
@@ -42,19 +41,13 @@ namespace MelraRen
         private readonly double longitude;
 
         /// <summary>
-        /// Times in the phone's time zone. Only the year, month and day of date are used, whatever
-        /// its Kind: they name the local day.
+        /// Latitude and longitude in degrees, north and east positive. Only the year, month and day
+        /// of date are used, whatever its Kind: they name the local day, which runs from one local
+        /// midnight to the next, so it lasts 23 or 25 hours on a daylight saving change.
         /// </summary>
         public AstroTime(double latitude, double longitude, DateTime date)
-            : this(latitude, longitude, date, TimeZoneInfo.Local)
         {
-        }
-        /// <summary>
-        /// Latitude and longitude in degrees, north and east positive. The day runs from one local
-        /// midnight of zone to the next, so it lasts 23 or 25 hours on a daylight saving change.
-        /// </summary>
-        public AstroTime(double latitude, double longitude, DateTime date, TimeZoneInfo zone)
-        {
+            TimeZoneInfo zone = TimeZoneInfo.Local;
             this.latitude = latitude;
             this.longitude = longitude;
             DateTime dayBegin = MidnightUtc(date.Date, zone);

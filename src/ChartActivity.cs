@@ -11,8 +11,8 @@ namespace MelraRen
 {
     /// <summary>
     /// The forecast temperatures over time as a curve: the 3-hourly periods of
-    /// ModMain.savedWeathersOpen, or the days of savedForecastOpen when there are no hours. The
-    /// values come as shown on the pages, e.g. "22°C", so the number is read back from the text.
+    /// ModMain.savedWeathersOpen. The values come as shown on the pages, e.g. "22°C", so the
+    /// number is read back from the text.
     /// </summary>
     [Activity(Label = "ChartActivity")]
     public class ChartActivity : Activity
@@ -43,13 +43,6 @@ namespace MelraRen
                     {
                         AddValue(wfp.curr_temp, first ? ohc.dateofday : null);
                         first = false;
-                    }
-                }
-                if (values.Count == 0)
-                {
-                    foreach (OpenForecastPeriod wfl in ModMain.savedForecastOpen)
-                    {
-                        AddValue(wfl.curr_temp, wfl.forecDate);
                     }
                 }
                 WeatherChart = new TemperChart(this, values, labels, unit);

@@ -189,7 +189,7 @@ namespace MelraRen
                     ModMain.ancDistance = System.Math.Sqrt(System.Math.Pow(ModMain.dist_reale, 2) + System.Math.Pow(ModMain.dislivello, 2));
                 }
                 TxtActDist.Text = ModUtil.Unit_Convert(ModMain.actDistance, "0.00");
-                UniActDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
+                UniActDist.Text = ModMain.MinitUnit;
                 TxtTotDist.Text = ModUtil.Unit_Convert(ModMain.totDistance, "0.00");
                 UniTotDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
             }

@@ -134,7 +134,6 @@ namespace MelraRen
         private RoutePointInfo PilotInfo;
         private RoutePointInfo RouteInfo;
         
-        private NordMagnetico nordMagn;
         private int numMapLines;
         private int indicePin;
         private float precHeading;
@@ -147,7 +146,6 @@ namespace MelraRen
         private bool sonarReticol;
         private int sonarPinsNum;
         private int numTotSonar;
-        private Circle sonarCircle;
         private int circleWitdh;
         private int sonarradius;
         private CircleOptions sonaroptions;
@@ -990,10 +988,7 @@ namespace MelraRen
                 TxtMessage.Text = ModUtil.StringLoader("TxtSonar") + " . . . ";
                 return;
             }
-            // limite soglia scandagli: Pro is the billing check's answer, which comes after the start
-            // (a restored purchase lifts it in the same trip)
-            numTotSonar = ModMain.numTotSonar;
-            if (!ModMain.BoatPilotPro) { numTotSonar = 800; }
+            // limite soglia scandagli:
             if (ModMain.MinitNumSonar >= numTotSonar)
             {
                 TxtMessage.SetBackgroundColor(Android.Graphics.Color.Red);
@@ -1046,7 +1041,7 @@ namespace MelraRen
 
             string MyUrl = "http://map.openseamap.org/?";
 
-            zoom = "zoom=" + mapZoomVal.ToString();
+            zoom = "zoom=" + mapZoomVal.ToString().Replace(",", ".");
             lat = "&lat=" + ModMain.loc_Latitude;
             lon = "&lon=" + ModMain.loc_Longitud;
             // base map layer and additional layers
@@ -1211,7 +1206,7 @@ namespace MelraRen
                 ModMain.loc_Longitud = ModMain.geoPointP.Longitude.ToString("0.000").Replace(",", ".");
                 MyUrl = MyUrl.Replace("latitude", ModMain.loc_Latitude);
                 MyUrl = MyUrl.Replace("longitud", ModMain.loc_Longitud);
-                MyUrl = MyUrl + mapZoomVal.ToString();
+                MyUrl = MyUrl + mapZoomVal.ToString().Replace(",", ".");
 
                 if (ModMain.cCulture.Substring(3, 2) == "TW")
                 {
@@ -1962,9 +1957,9 @@ namespace MelraRen
 
             if (!ModMain.VirtRoutBtnON || !(locationAndMapSet))
             {
-                if (ModMain.MinitNorth || ModMain.MinitCentr)
+                if (ModMain.MinitNorth || ModMain.MinitCentr || !(locationAndMapSet))
                 {
-                    CameraPosition.Builder builder = CameraPosition.InvokeBuilder();
+                    CameraPosition.Builder builder = CameraPosition.InvokeBuilder(AnchorMap.CameraPosition);
                     if ((ModMain.MinitCentr) || !(locationAndMapSet))
                         builder.Target(BoatLanLng);          // Punta alla posizione boatPilot
                     if ((ModMain.MinitNorth) || !(locationAndMapSet))
@@ -2082,8 +2077,8 @@ namespace MelraRen
             if (mydistance > 18520)
             {
                 ModMain.geoPNorth = ModMain.geoPointP;
-                nordMagn = new NordMagnetico();
-                nordMagn.GetNorthMagnetic();
+                ModMain.nordMagnetic = new NordMagnetico();
+                ModMain.nordMagnetic.GetNorthMagnetic();
             }
             
             PositionPin.Position = BoatLanLng;
@@ -2285,27 +2280,28 @@ namespace MelraRen
                     .InvokeFillColor(Android.Graphics.Color.Argb(34, 209, 72, 54))
                     .InvokeStrokeColor(Android.Graphics.Color.Orange)
                     .InvokeStrokeWidth(2);
-                sonarCircle = AnchorMap.AddCircle(sonaroptions);
+                Circle sonarCircle = AnchorMap.AddCircle(sonaroptions);
                 ValueAnimator va = new ValueAnimator();
                 va.RepeatCount = 0;
                 va.SetIntValues(20, circleWitdh);
                 va.SetDuration(2000);
                 va.SetEvaluator(new IntEvaluator());
                 va.SetInterpolator(new Android.Views.Animations.LinearInterpolator());
-                va.Update += ValueAnimator_Update;
-                va.AnimationEnd += ValueAnimator_AnimationEnd;
+                // each search's animation grows and removes its own circle
+                va.Update += (s, e) => ValueAnimator_Update(sonarCircle, e);
+                va.AnimationEnd += (s, e) => ValueAnimator_AnimationEnd(sonarCircle, e);
                 va.Start();
             }
             catch (Exception ex)
             { string errmsg = ex.Message; }
         }
-        void ValueAnimator_AnimationEnd(object sender, EventArgs e)
+        void ValueAnimator_AnimationEnd(Circle sonarCircle, EventArgs e)
         {
             // Remove circle
-            if (sonarCircle != null) { sonarCircle.Remove(); sonarCircle = null; }
+            sonarCircle.Remove();
         }
 
-        void ValueAnimator_Update(object sender, ValueAnimator.AnimatorUpdateEventArgs e)
+        void ValueAnimator_Update(Circle sonarCircle, ValueAnimator.AnimatorUpdateEventArgs e)
         {
             // Get the new radius
             double currentRadius = (double)e.Animation.AnimatedValue;

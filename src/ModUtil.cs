@@ -558,28 +558,24 @@ namespace MelraRen
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strDms).Substring(0, 1)) // Gradi decimali
                 {
-                    // ToIntero truncates toward zero, so the sign stays only on the whole degrees.
-                    // Example: -12.5 gives -12° 30' 00.0".
-                    intero = ModUtil.ToIntero(mdDegree);
-                    mdRadians = Math.Abs((mdDegree - intero) * 60);
+                    // The sign is written apart, before the whole degrees, so a value between
+                    // -1 and 0 keeps it. Example: -12.5 gives -12° 30' 00.0".
+                    intero = ModUtil.ToIntero(Math.Abs(mdDegree));
+                    mdRadians = (Math.Abs(mdDegree) - intero) * 60;
                     minuti = ModUtil.ToIntero(mdRadians);
                     secondi = Math.Abs((mdRadians - minuti) * 60);
                     // Seconds that would round to 60.0 carry into the minutes, and then into the
-                    // degrees when minutes reach 60. At exactly 0 degrees the degree carry goes
-                    // negative.
+                    // degrees when minutes reach 60.
                     if (secondi > 59.999) {
                         minuti = minuti + 1;
                         secondi = 0;
                     }
                     if (minuti == 60)
                     {
-                        if (intero > 0)
-                            intero = intero + 1;
-                        else
-                            intero = intero - 1;
+                        intero = intero + 1;
                         minuti = 0;
                     }
-                    mydeg = intero.ToString() + "° ";
+                    mydeg = (mdDegree < 0 ? "-" : "") + intero.ToString() + "° ";
                     mydeg = mydeg + minuti.ToString() + "' ";
                     mydeg = mydeg + secondi.ToString("00.0") + "\"";
                     // Drops a zero minutes-and-seconds suffix (with the culture's separator) so
@@ -794,14 +790,16 @@ namespace MelraRen
             return (Android.App.Application.Context.GetString(Resource.String.strGradi));
         }
 
-        // Converte Display Vento
+        // Converte Display Vento: rotta in radianti da Nord, in senso orario
         public static string WindDisplay(double initValue)
         {
             string n = Android.App.Application.Context.GetString(Resource.String.strNord).Substring(0, 1).ToUpper(); // N
             string s = Android.App.Application.Context.GetString(Resource.String.strSud).Substring(0, 1).ToUpper();  // S   
             string o = Android.App.Application.Context.GetString(Resource.String.strOvest).Substring(0, 1).ToUpper();  // O
             string e = Android.App.Application.Context.GetString(Resource.String.strEst).Substring(0, 1).ToUpper();   // E
-            double angC = Math.PI / 8;
+            double angC = Math.PI / 16;
+            // angolo da Est, in senso antiorario
+            initValue = ((2.5 * Math.PI - initValue) % (2 * Math.PI) + 2 * Math.PI) % (2 * Math.PI);
             if (initValue < angC)
                 return (e);
             if (initValue < 3 * angC)

@@ -469,7 +469,7 @@ namespace MelraRen
                     {
                     double Wdeg = Convert.ToDouble(ModUtil.ConvertDecimal(ss));
                     ss = ModUtil.DegreeConvert(Wdeg, "0");
-                    newPeriod.windDirez = ModUtil.WindDisplay(Wdeg);
+                    newPeriod.windDirez = ModUtil.WindDisplay(ModUtil.Deg2rad(Wdeg));
                     }
                 newPeriod.windDegre = ss;
                     reader.MoveToAttribute("code");

@@ -88,7 +88,7 @@ namespace MelraRen.Launcher
             {
                 switch (w[0])
                 {
-                    case "click": var v = Find(w[1]); if (v.Visibility != ViewStates.Visible || !v.PerformClick()) result = w[1] + " does not respond"; break;
+                    case "click": var v = Find(w[1]); if (!Shown(v) || !v.PerformClick()) result = w[1] + " does not respond"; break;
                     case "type": ((TextView)Find(w[1])).Text = rest(2); break;
                     case "check": ((CheckBox)Find(w[1])).Checked = w[2] == "on"; break;
                     case "select": if (!((ListView)Find(w[1])).Select((int)Num(w[2]))) result = "no row " + w[2]; break;

@@ -109,6 +109,18 @@ namespace MelraRen.Tests
             Assert.Equal(50, ModMain.MinitNumSonar);
         }
 
+        [Fact]
+        public void TwoSearchesWithinTwoSecondsEachClearTheirOwnCircle()
+        {
+            Start();
+            FirstFix();
+            int crashes = Android.OS.Looper.Crashes.Count;
+            Click(Resource.Id.BtnMoreBt);
+            Ui(() => { var sonar = Current.FindViewById<View>(Resource.Id.BtnSonarM); sonar.PerformClick(); sonar.PerformClick(); });
+            Assert.True(WaitFor(() => GoogleMap.Current.Circles.Count == 0, 8000));
+            Assert.Equal(crashes, Android.OS.Looper.Crashes.Count);
+        }
+
         [Theory]
         [InlineData(799, 824)]
         [InlineData(800, 800)]

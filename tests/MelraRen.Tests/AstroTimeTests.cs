@@ -6,7 +6,7 @@ namespace MelraRen.Tests
 {
     /// <summary>
     /// AstroTime against almanac values. Expected times are in UTC, so the tests pass in any
-    /// machine time zone: they either pass TimeZoneInfo.Utc or convert to TimeZoneInfo.Local.
+    /// machine time zone: they convert to TimeZoneInfo.Local.
     /// </summary>
     public class AstroTimeTests
     {
@@ -17,20 +17,9 @@ namespace MelraRen.Tests
         // Sun
 
         [Theory]
-        [InlineData(2024, 6, 21, "03:43", "20:21")] // summer solstice, 04:43 and 21:21 BST
-        [InlineData(2024, 12, 21, "08:04", "15:53")] // winter solstice
-        public void SunriseAndSunsetMatchTheAlmanacInLondon(int year, int month, int day, string rise, string sets)
-        {
-            var astro = new AstroTime(LondonLat, LondonLon, new DateTime(year, month, day), TimeZoneInfo.Utc);
-
-            AssertNear(rise, astro.sunriseHour);
-            AssertNear(sets, astro.sunsetsHour);
-        }
-
-        [Theory]
-        [InlineData(2024, 6, 21, 3, 43)] // sunrise in UTC
-        [InlineData(2024, 6, 21, 20, 21)] // sunset in UTC
-        public void TheShortConstructorGivesTimesInThePhoneTimeZone(int year, int month, int day, int hour, int minute)
+        [InlineData(2024, 6, 21, 3, 43)] // summer solstice sunrise in UTC, 04:43 BST
+        [InlineData(2024, 12, 21, 15, 53)] // winter solstice sunset in UTC
+        public void SunriseAndSunsetMatchTheAlmanacInThePhoneTimeZone(int year, int month, int day, int hour, int minute)
         {
             DateTime local = TimeZoneInfo.ConvertTimeFromUtc(
                 new DateTime(year, month, day, hour, minute, 0, DateTimeKind.Utc), TimeZoneInfo.Local);

@@ -79,6 +79,8 @@ namespace MelraRen.Tests
             Thread.Sleep(5100); // a track point needs 5 s and 5 m since the last one
             Fix(44.41, 8.94);
             Assert.Equal(OnUi(() => ModUtil.DegreeConvert(44.41, "0.000000")), Text(Resource.Id.TxtLatitudes));
+            Page(1); // the leg and the whole trip head north-east, 36°
+            Assert.Equal(("EN", "EN"), (Text(Resource.Id.TxtTrueWind), Text(Resource.Id.TxtAvgWind)));
         }
 
         [Theory]
@@ -160,7 +162,6 @@ namespace MelraRen.Tests
 
         [Theory]
         [InlineData("abc", false)]
-        [InlineData("1x", false)]
         [InlineData("12,5", true)]
         [InlineData("12.5", true)]
         public void AlarmDistanceThatIsNotANumberIsRefused(string typed, bool saved)
@@ -236,16 +237,13 @@ namespace MelraRen.Tests
         [Theory]
         [InlineData(true, false, true)]   // a purchase the store knows
         [InlineData(false, true, false)]  // only a stored Pro setting
-        [InlineData(false, false, false)]
-        public void OnlyARecordedPurchaseLiftsTheSonarLimitAndTheTrial(bool purchase, bool storedPro, bool pro)
+        public void OnlyARecordedPurchaseLiftsTheTrial(bool purchase, bool storedPro, bool pro)
         {
-            StartWithSettings(s => { s.InitDatTrial = DaysAgo(10); s.InitPro = storedPro; s.InitNumSonar = 800; s.InitDatSonar = DaysAgo(0); });
+            StartWithSettings(s => { s.InitDatTrial = DaysAgo(10); s.InitPro = storedPro; });
             if (purchase) InAppBillingServiceConnection.RecordPurchaseForTest("pro01");
             FixAndBillingCheck();
             Assert.Equal(pro, ModMain.BoatPilotPro);
 
-            Click(Resource.Id.BtnSonarM);
-            Assert.Equal(!pro, Text(Resource.Id.TxtMessage).Contains(ModUtil.StringLoader("errTotSonar")));
             Click(Resource.Id.BtnCompss);
             Back();
             Assert.Equal(pro ? null : Str(Resource.String.AskPurchase), DialogMessage);

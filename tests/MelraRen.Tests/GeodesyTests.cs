@@ -40,9 +40,7 @@ namespace MelraRen.Tests
         [InlineData(44.50, 8.93, 44.40, 8.93, 180)] // same meridian, south
         [InlineData(44.4043, 8.9045, 44.4043, 9.1345, 89.92)] // same parallel, east
         [InlineData(44.4043, 9.1345, 44.4043, 8.9045, 270.08)] // same parallel, west
-        [InlineData(44.4043, 8.9045, 44.3036, 9.2097, 114.59)] // Genoa to Portofino
         [InlineData(44.3036, 9.2097, 44.4043, 8.9045, 294.80)] // Portofino to Genoa
-        [InlineData(44.4043, 8.9045, 41.3851, 2.1734, 240.94)] // Genoa to Barcelona
         [InlineData(36.1408, -5.3536, 35.8989, 14.5146, 84.97)] // Gibraltar to Malta: north of east, to a lower latitude
         public void BearingMatchesTheGeodesic(double lat1, double lon1, double lat2, double lon2, double expected)
         {

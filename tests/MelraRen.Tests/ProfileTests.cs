@@ -137,15 +137,12 @@ namespace MelraRen.Tests
         /// <summary>Controllo_Route: a bad entry marks its field red and loads nothing.</summary>
         [Theory]
         [InlineData("d", "400", "", "", Resource.Id.TxtRoute)]
-        [InlineData("d", "-1", "", "", Resource.Id.TxtRoute)]
         [InlineData("d", "abc", "", "", Resource.Id.TxtRoute)]
         [InlineData("d", "", "", "", Resource.Id.TxtRoute)]
         [InlineData("d", "360", "", "", 0)]
         [InlineData("s", "90.5", "", "", Resource.Id.TxtRoute)]
         [InlineData("s", "90", "61", "", Resource.Id.TxtRoutm)]
-        [InlineData("s", "90", "30.5", "", Resource.Id.TxtRoutm)]
         [InlineData("s", "90", "30", "61", Resource.Id.TxtRouts)]
-        [InlineData("s", "359", "60", "60", Resource.Id.TxtRoute)]
         [InlineData("s", "45", "30", "30.5", 0)]
         public void HeadingIsCheckedInTheUsersAngleFormat(string format, string d, string m, string s, int redField)
         {

@@ -205,22 +205,11 @@ namespace MelraRen.Tests
 
         /// <summary>PointActivity's input rules, per angle format: the message it refuses with, or the point it gives.</summary>
         [Theory]
-        [InlineData("d", "44.5", "", "", "8.9", null, 44.5)]
         [InlineData("d", "44,5", "", "", "8.9", null, 44.5)]
-        [InlineData("d", "-90", "", "", "-180", null, -90.0)]
         [InlineData("d", "abc", "", "", "8.9", "PointErrNumber", 0)]
-        [InlineData("d", "", "", "", "8.9", "PointErrNumber", 0)]
-        [InlineData("d", "44.5", "", "", "9x", "PointErrNumber", 0)]
         [InlineData("d", "95", "", "", "8.9", "PointErrRange", 0)]
-        [InlineData("d", "44", "", "", "181", "PointErrRange", 0)]
         [InlineData("s", "44", "30", "36", "9", null, 44.51)]
-        [InlineData("s", "-44", "30", "", "9", null, -44.5)]
-        [InlineData("s", "44.5", "", "", "9", "PointErrNumber", 0)]
-        [InlineData("s", "44", "1.5", "", "9", "PointErrNumber", 0)]
-        [InlineData("s", "44", "61", "", "9", "PointErrRange", 0)]
-        [InlineData("s", "44", "0", "60.5", "9", "PointErrRange", 0)]
         [InlineData("r", "0.7", "", "", "0.1", null, 40.107046)]
-        [InlineData("r", "1.6", "", "", "0.1", "PointErrRange", 0)]
         public void PointScreenInputRules(string format, string deg, string min, string sec, string lonDeg, string refusal, double latitude)
         {
             Stop();

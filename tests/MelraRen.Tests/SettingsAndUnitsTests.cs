@@ -82,9 +82,9 @@ namespace MelraRen.Tests
         [InlineData("d", 44.5, "44.50°")]
         [InlineData("r", 180, "3.14°")]
         [InlineData("s", 44.5, " 44° 30' 00.0\"")]
-        [InlineData("s", -12.25, "-12° 15' 00.0\"")]
+        [InlineData("s", -0.545, " -0° 32' 42.0\"")] // just west of Greenwich keeps its sign
         [InlineData("s", 44, "           44°")]
-        [InlineData("s", 8.9999999, "            9°")]
+        [InlineData("s", 0.9999999, "            1°")]
         public void AnglesShowInDecimalOrDegreesMinutesSeconds(string format, double degrees, string shown)
         {
             Stop();

@@ -42,23 +42,43 @@ namespace MelraRen.Tests
             Assert.Null(Current);
         }
 
-        [Fact]
-        public void LaterFixesMoveTheBoatAndExtendTheTrack()
+        /// <summary>The first fix centres the map whatever the settings; north up alone leaves it there.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LaterFixesMoveTheBoatAndExtendTheTrack(bool northUp)
         {
             Start();
+            ModMain.MinitNorth = northUp;
+            ModMain.MinitCentr = false;
             Fix(44.40, 8.93);
+            Assert.True(WaitFor(() => System.Math.Abs(GoogleMap.Current.CameraPosition.Target.Latitude - 44.40) < 1e-6));
             Thread.Sleep(5200);
             Fix(44.41, 8.94);
             Assert.True(WaitFor(() => GoogleMap.Current.Polylines.Single().Points.Count == 2));
             var boat = GoogleMap.Current.Markers.First(m => m.Title == "Boat");
             Assert.Equal(44.41, boat.Position.Latitude, 5);
+            Assert.Equal(44.40, GoogleMap.Current.CameraPosition.Target.Latitude, 6);
         }
 
         [Fact]
         public void ButtonsSwapCycleTheMapOpenPagesRestartAndClose()
         {
-            Start();
+            // An Italian phone writes 12,5: the pages still get 12.5.
+            var phone = Application.Context.Resources.Configuration;
+            var locale = phone.Locale;
+            phone.SetLocale(new Java.Util.Locale("it-IT"));
+            try
+            {
+                Start();
+            }
+            finally
+            {
+                phone.SetLocale(locale);
+            }
             Fix(44.40, 8.93);
+            Ui(() => GoogleMap.Current.ZoomTo(12.5f));
+            Settle();
             Click(Resource.Id.BtnModMap);
             Assert.Equal(GoogleMap.MapTypeSatellite, GoogleMap.Current.MapType);
             Click(Resource.Id.BtnModMap); Click(Resource.Id.BtnModMap); Click(Resource.Id.BtnModMap);
@@ -71,6 +91,8 @@ namespace MelraRen.Tests
             Click(Resource.Id.BtnTraffc);
             Assert.Equal(2, Phone.PagesOpened.Count);
             Assert.Contains("lat=44.400", Phone.PagesOpened[0]);
+            Assert.Contains("zoom=12.5", Phone.PagesOpened[0]);
+            Assert.Contains("zoom:12.5", Phone.PagesOpened[1]);
 
             Click(Resource.Id.BtnInizio);
             Dialog(Str(Resource.String.TxtYesAns));

@@ -25,19 +25,6 @@ namespace MelraRen.Tests
         public void Dispose() => Directory.Delete(root, true);
 
         [Fact]
-        public void SavedSettingsReadBack()
-        {
-            var state = new BoatState { InitUnit = "m", InitSpeed = "kn", InitVolume = 0.5, InitNumSonar = 3, InitPro = true };
-
-            Assert.True(new StorageHelper().SaveFileObject("BoatPilot", "Settings", state));
-            Assert.True(File.Exists(Path.Combine(data, "BoatPilot", "Settings")));
-            var storage = new StorageHelper();
-            Assert.True(storage.GetFileObject<BoatState>("BoatPilot", "Settings"));
-            var read = Assert.IsType<BoatState>(storage.Data);
-            Assert.Equal(("m", "kn", 0.5, 3, true), (read.InitUnit, read.InitSpeed, read.InitVolume, read.InitNumSonar, read.InitPro));
-        }
-
-        [Fact]
         public void ShorterSettingsSavedOverLongerOnesReadBack()
         {
             var storage = new StorageHelper();

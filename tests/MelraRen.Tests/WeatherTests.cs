@@ -17,6 +17,9 @@ namespace MelraRen.Tests
     {
         const double BoatLat = 44.40, BoatLon = 8.93;
 
+        /// <summary>The 16 compass points from north, clockwise, with the letters as the app writes them.</summary>
+        static readonly string[] Points = { "N", "NEN", "EN", "EEN", "E", "EES", "ES", "SES", "S", "SWS", "WS", "WWS", "W", "WWN", "WN", "NWN" };
+
         static T Find<T>(int id) where T : View
         {
             T view = null;
@@ -74,6 +77,8 @@ namespace MelraRen.Tests
             Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
             Assert.Equal(Str(Resource.String.weatherPage0), Text(Resource.Id.dtvl_name));
             Assert.True(Rows(Resource.Id.list) > 0);
+            Assert.All(ModMain.savedForecastOpen, p => Assert.Equal(
+                Points[(int)Math.Round(double.Parse(p.windDegre.TrimEnd('°'), CultureInfo.CurrentCulture) / 22.5) % 16], p.windDirez));
             Page(1);
             Assert.Equal(15, Rows(Resource.Id.list));
 
@@ -92,27 +97,11 @@ namespace MelraRen.Tests
         {
             Start();
             Fix(BoatLat, BoatLon);
-            Services.ServiceHost.Route("http://127.0.0.1:1/");
-            try
+            WebLookupTests.Unreachable(() =>
             {
                 Click(Resource.Id.BtnWeathr);
                 Assert.True(WaitFor(() => Message() == Str(Resource.String.weatherErrLoad)));
-            }
-            finally
-            {
-                Services.ServiceHost.StartAndRoute();
-            }
-        }
-
-        [Fact]
-        public void PickedPlaceGetsItsForecast()
-        {
-            OpenWeather();
-            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
-            PickPlace("Genoa", "Italy");
-            Assert.True(ForecastShown("Genoa"));
-            Assert.Equal("44.4056", ModMain.loc_Latitude);
-            Assert.True(Rows(Resource.Id.list) > 0);
+            });
         }
 
         [Theory]

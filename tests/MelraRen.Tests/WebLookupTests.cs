@@ -24,7 +24,7 @@ namespace MelraRen.Tests
             return "http://127.0.0.1:" + port + "/";
         }
 
-        static void Unreachable(Action body)
+        internal static void Unreachable(Action body)
         {
             string services = ServiceHost.RoutedTo;
             ServiceHost.Route(ClosedPort());
@@ -44,6 +44,12 @@ namespace MelraRen.Tests
 
             Assert.True(WaitFor(() => View<View>(Resource.Id.NorthLancet).Visibility == ViewStates.Visible));
             Assert.Equal(DeclinationService.Bearing(44.41, 8.94), View<View>(Resource.Id.NorthLancet).Rotation, 1);
+
+            // Over 10 NM on, the declination is asked again and the lancet follows, with the map
+            // left where it is (a camera move turns the lancet too).
+            Ui(() => { ModMain.MinitCentr = false; ModMain.MinitNorth = false; });
+            Fix(43.0, 8.94);
+            Assert.True(WaitFor(() => Math.Abs(View<View>(Resource.Id.NorthLancet).Rotation - DeclinationService.Bearing(43.0, 8.94)) < 0.05));
         }
 
         [Fact]
