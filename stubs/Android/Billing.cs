@@ -15,14 +15,10 @@ namespace Xamarin.InAppBilling
     public static class BillingResult
     {
         public const int OK = 0;
-        public const int UserCancelled = 1;
         public const int ServiceUnavailable = 2;
         public const int BillingUnavailable = 3;
-        public const int ItemUnavailable = 4;
-        public const int DeveloperError = 5;
         public const int Error = 6;
         public const int ItemAlreadyOwned = 7;
-        public const int ItemNotOwned = 8;
     }
 
     public static class ItemType
@@ -43,22 +39,14 @@ namespace Xamarin.InAppBilling
     {
         public string ProductId { get; set; }
         public string Type { get; set; }
-        public string Price { get; set; }
         public string Title { get; set; }
-        public string Description { get; set; }
         public override string ToString() { return ProductId + " (" + Type + ")"; }
     }
 
     public class Purchase
     {
-        public string OrderId { get; set; }
-        public string PackageName { get; set; }
         public string ProductId { get; set; }
-        public long PurchaseTime { get; set; }
-        public int PurchaseState { get; set; }
-        public string DeveloperPayload { get; set; }
-        public string PurchaseToken { get; set; }
-        public override string ToString() { return ProductId + " " + OrderId; }
+        public override string ToString() { return ProductId; }
     }
 
     public delegate void OnConnectedDelegate();
@@ -78,10 +66,8 @@ namespace Xamarin.InAppBilling
         public InAppBillingServiceConnection(Android.App.Activity activity, string publicKey)
         {
             this.activity = activity ?? throw new ArgumentNullException(nameof(activity));
-            PublicKey = publicKey;
         }
 
-        public string PublicKey { get; }
         public bool Connected { get; private set; }
         public BillingHandler BillingHandler { get; private set; }
 
@@ -112,13 +98,7 @@ namespace Xamarin.InAppBilling
             {
                 purchases.Add(new KeyValuePair<string, Purchase>(itemType, new Purchase
                 {
-                    OrderId = "GPA.test-" + (purchases.Count + 1),
-                    PackageName = Android.App.Application.Context.PackageName,
                     ProductId = sku,
-                    PurchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-                    PurchaseState = 0,
-                    DeveloperPayload = "",
-                    PurchaseToken = "test-token-" + sku,
                 }));
             }
         }
@@ -157,8 +137,6 @@ namespace Xamarin.InAppBilling
                 ProductId = sku,
                 Type = itemType,
                 Title = sku,
-                Description = "",
-                Price = "",
             }).ToList();
             return Task.FromResult(products);
         }

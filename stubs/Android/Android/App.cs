@@ -136,7 +136,6 @@ namespace Android.App
         public string Title;
         public string Message;
         public readonly List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>> Buttons = new List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>>();
-        public bool Cancelable = true;
 
         public void Show() { Showing.Add(this); }
         public void Dismiss() { Showing.Remove(this); }

@@ -108,8 +108,6 @@ namespace Android.Graphics
         public void DrawText(string text, float x, float y, Paint paint) { Drawn.Add($"text {x:0},{y:0} \"{text}\""); }
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { Drawn.Add($"line {startX:0},{startY:0} {stopX:0},{stopY:0} {paint.Color}"); }
         public void DrawRect(float left, float top, float right, float bottom, Paint paint) { Drawn.Add($"rect {left:0},{top:0} {right:0},{bottom:0} {paint.Color}"); }
-        public void DrawCircle(float cx, float cy, float radius, Paint paint) { Drawn.Add($"circle {cx:0},{cy:0} r{radius:0} {paint.Color}"); }
-        public void DrawColor(Color color) { Drawn.Add($"fill {color}"); }
     }
 }
 
@@ -123,17 +121,7 @@ namespace Android.Util
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 1920;
         public float Density { get; set; } = 2.625f;
-        public DisplayMetricsDensity DensityDpi { get; set; } = (DisplayMetricsDensity)420;
-        internal void CopyFrom(DisplayMetrics m) { WidthPixels = m.WidthPixels; HeightPixels = m.HeightPixels; Density = m.Density; DensityDpi = m.DensityDpi; }
-    }
-
-    public enum DisplayMetricsDensity { Low = 120, Medium = 160, High = 240, Xhigh = 320, Xxhigh = 480 }
-
-    public static class Log
-    {
-        public static int Debug(string tag, string msg) { return 0; }
-        public static int Error(string tag, string msg) { return 0; }
-        public static int Info(string tag, string msg) { return 0; }
+        internal void CopyFrom(DisplayMetrics m) { WidthPixels = m.WidthPixels; HeightPixels = m.HeightPixels; Density = m.Density; }
     }
 }
 

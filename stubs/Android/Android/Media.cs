@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android (Android.Media): a media player for the app's raw sounds. Nothing is
 // heard: Start records the sound's resource name in Android.Phone.SoundsPlayed, and the player
-// plays for the length of the file (a WAV's header gives it) unless it loops or is stopped.
+// plays for the length of the file (a WAV's header gives it) unless it is stopped.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -51,11 +51,8 @@ namespace Android.Media
         void CheckNotReleased() { if (state == State.Released) throw new InvalidOperationException("MediaPlayer released"); }
 
         public bool IsPlaying { get { CheckNotReleased(); return state == State.Started; } }
-        public bool Looping { get; set; }
-        public float LeftVolume { get; private set; } = 1;
-        public float RightVolume { get; private set; } = 1;
 
-        public void SetVolume(float leftVolume, float rightVolume) { CheckNotReleased(); LeftVolume = leftVolume; RightVolume = rightVolume; }
+        public void SetVolume(float leftVolume, float rightVolume) { CheckNotReleased(); }
 
         /// <summary>Starts the sound (only a prepared, paused or finished player can: a new player without a
         /// sound, or a stopped one, does not play, as on a device).</summary>
@@ -74,12 +71,6 @@ namespace Android.Media
         void Ended(int run)
         {
             if (run != playing || state != State.Started) return;
-            if (Looping)
-            {
-                var len = length.Value;
-                Task.Delay(len).ContinueWith(_ => Android.OS.Looper.MainLooper.Post(() => Ended(run)));
-                return;
-            }
             state = State.Completed;
         }
 

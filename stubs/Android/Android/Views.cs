@@ -18,7 +18,6 @@ namespace Android.Views
         public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; } = true;
         public float Rotation { get; set; }
-        public float Alpha { get; set; } = 1;
         public ViewGroup Parent { get; internal set; }
         public Java.Lang.Object Tag { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; } = new ViewGroup.LayoutParams(-2, -2);
@@ -45,7 +44,6 @@ namespace Android.Views
 
         public void SetBackgroundColor(Android.Graphics.Color color) { BackgroundColor = color; }
         public void GetLocationOnScreen(int[] location) { location[0] = 0; location[1] = 600; }
-        public void Invalidate() { }
         public void PostInvalidate() { }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
@@ -185,17 +183,14 @@ namespace Android.Views.Animations
         public long Duration { get; set; }
         public bool FillAfter { get; set; }
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        public event EventHandler<AnimationStartEventArgs> AnimationStart;
 
         internal void Start()
         {
-            Android.OS.Looper.MainLooper.Post(() => AnimationStart?.Invoke(this, new AnimationStartEventArgs { Animation = this }));
             System.Threading.Tasks.Task.Delay((int)Math.Max(Duration, 1)).ContinueWith(t =>
                 Android.OS.Looper.MainLooper.Post(() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs { Animation = this })));
         }
 
         public class AnimationEndEventArgs : EventArgs { public Animation Animation { get; set; } }
-        public class AnimationStartEventArgs : EventArgs { public Animation Animation { get; set; } }
     }
 
     public class TranslateAnimation : Animation

@@ -12,22 +12,17 @@ namespace Android.Widget
     {
         public TextView(Android.Content.Context context) : base(context) { }
         string text = "";
-        public string Text { get { return text; } set { text = value ?? ""; TextChanged?.Invoke(this, EventArgs.Empty); } }
+        public string Text { get { return text; } set { text = value ?? ""; } }
         public float TextSize { get; set; } = 14;
         public string Hint { get; set; }
         public Android.Graphics.Typeface Typeface { get; set; }
         public Android.Text.InputTypes InputType { get; set; }
-        public Android.Graphics.Color TextColor { get; private set; }
-        public GravityFlags Gravity { get; set; }
         public void SetWidth(int pixels) { LayoutParameters.Width = pixels; }
         public void SetSingleLine(bool singleLine) { }
-        public void SetTextColor(Android.Graphics.Color color) { TextColor = color; }
+        public void SetTextColor(Android.Graphics.Color color) { }
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) { Typeface = tf; }
-        public event EventHandler TextChanged;
 
     }
-
-    [Flags] public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Center = 17, CenterHorizontal = 1, CenterVertical = 16 }
 
     public class EditText : TextView { public EditText(Android.Content.Context context) : base(context) { } }
     public class Button : TextView { public Button(Android.Content.Context context) : base(context) { } }

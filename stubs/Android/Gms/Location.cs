@@ -15,18 +15,14 @@ namespace Android.Gms.Location
         public LocationRequest() { }
         public static LocationRequest Create() { return new LocationRequest(); }
 
-        public int Priority { get; private set; } = 102;
         public long Interval { get; private set; } = 3600000;
-        public long FastestInterval { get; private set; } = 600000;
-        public float SmallestDisplacement { get; private set; }
 
-        public LocationRequest SetPriority(int priority) { Priority = priority; return this; }
+        public LocationRequest SetPriority(int priority) { return this; }
         public LocationRequest SetInterval(long millis) { Interval = millis; return this; }
-        public LocationRequest SetFastestInterval(long millis) { FastestInterval = millis; return this; }
+        public LocationRequest SetFastestInterval(long millis) { return this; }
         public LocationRequest SetSmallestDisplacement(float meters)
         {
             if (meters < 0) throw new ArgumentException("invalid displacement: " + meters);
-            SmallestDisplacement = meters;
             return this;
         }
     }

@@ -60,17 +60,13 @@ namespace Android.Gms.Maps.Model
         public override string ToString() { return "LatLngBounds{southwest=" + Southwest + ", northeast=" + Northeast + "}"; }
     }
 
-    /// <summary>The four corners of the screen on the map (near = bottom) and the box around them.</summary>
+    /// <summary>The box around the four corners of the screen on the map.</summary>
     public class VisibleRegion : Java.Lang.Object
     {
-        public VisibleRegion(LatLng nearLeft, LatLng nearRight, LatLng farLeft, LatLng farRight, LatLngBounds latLngBounds)
+        public VisibleRegion(LatLngBounds latLngBounds)
         {
-            NearLeft = nearLeft; NearRight = nearRight; FarLeft = farLeft; FarRight = farRight; LatLngBounds = latLngBounds;
+            LatLngBounds = latLngBounds;
         }
-        public LatLng NearLeft { get; }
-        public LatLng NearRight { get; }
-        public LatLng FarLeft { get; }
-        public LatLng FarRight { get; }
         public LatLngBounds LatLngBounds { get; }
     }
 
@@ -298,8 +294,8 @@ namespace Android.Gms.Maps.Model
         public string Id { get; }
         public LatLng Center { get { return center; } set { GoogleMap.CheckMainThread(); center = value ?? throw new ArgumentNullException("center must not be null."); } }
         public double Radius { get { return radius; } set { GoogleMap.CheckMainThread(); if (value < 0) throw new ArgumentException("radius is negative"); radius = value; } }
-        public int FillColor { get { return fillColor; } set { GoogleMap.CheckMainThread(); fillColor = value; } }
-        public int StrokeColor { get { return strokeColor; } set { GoogleMap.CheckMainThread(); strokeColor = value; } }
+        public int FillColor { get { return fillColor; } }
+        public int StrokeColor { get { return strokeColor; } }
         public float StrokeWidth { get { return strokeWidth; } set { GoogleMap.CheckMainThread(); strokeWidth = value; } }
         public bool Visible { get { return visible; } set { GoogleMap.CheckMainThread(); visible = value; } }
         public bool IsRemoved { get; internal set; }

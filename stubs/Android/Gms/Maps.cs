@@ -16,7 +16,6 @@ namespace Android.Gms.Maps
 
     public sealed class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0;
         public const int MapTypeNormal = 1;
         public const int MapTypeSatellite = 2;
         public const int MapTypeTerrain = 3;
@@ -337,7 +336,6 @@ namespace Android.Gms.Maps
         {
             switch (type)
             {
-                case MapTypeNone: return "none";
                 case MapTypeNormal: return "normal";
                 case MapTypeSatellite: return "satellite";
                 case MapTypeTerrain: return "terrain";
@@ -455,11 +453,10 @@ namespace Android.Gms.Maps
                 double west = -180, east = 180 - 1e-9;
                 if (maxX - minX < 1) { west = minX * 360 - 180; east = maxX * 360 - 180; }
                 var bounds = new LatLngBounds(new LatLng(Lat(maxY), west), new LatLng(Lat(minY), east));
-                return new VisibleRegion(Point(nl), Point(nr), Point(fl), Point(fr), bounds);
+                return new VisibleRegion(bounds);
             }
         }
 
         static double Lat(double y) { return Math.Atan(Math.Sinh(Math.PI * (1 - 2 * y))) * 180 / Math.PI; }
-        static LatLng Point(double[] c) { return new LatLng(Lat(c[1]), c[0] * 360 - 180); }
     }
 }
