@@ -11,7 +11,7 @@ namespace Java.Lang
         public override string ToString() { return base.ToString(); }
 
         /// <summary>An animator's value read back as a number.</summary>
-        public static explicit operator double(Object value) { return ((IConvertible)value).ToDouble(null); }
+        public static explicit operator double(Object value) { return ((Integer)value).IntValue(); }
     }
 }
 
@@ -49,28 +49,11 @@ namespace Java.Lang
 namespace Java.Lang
 {
     /// <summary>A boxed int, as an animator hands its value over.</summary>
-    public class Integer : Object, IConvertible
+    public class Integer : Object
     {
         readonly int value;
         public Integer(int value) { this.value = value; }
         public int IntValue() { return value; }
         public override string ToString() { return value.ToString(); }
-        public TypeCode GetTypeCode() { return TypeCode.Int32; }
-        public bool ToBoolean(IFormatProvider p) { return value != 0; }
-        public byte ToByte(IFormatProvider p) { return (byte)value; }
-        public char ToChar(IFormatProvider p) { return (char)value; }
-        public DateTime ToDateTime(IFormatProvider p) { throw new InvalidCastException(); }
-        public decimal ToDecimal(IFormatProvider p) { return value; }
-        public double ToDouble(IFormatProvider p) { return value; }
-        public short ToInt16(IFormatProvider p) { return (short)value; }
-        public int ToInt32(IFormatProvider p) { return value; }
-        public long ToInt64(IFormatProvider p) { return value; }
-        public sbyte ToSByte(IFormatProvider p) { return (sbyte)value; }
-        public float ToSingle(IFormatProvider p) { return value; }
-        public string ToString(IFormatProvider p) { return value.ToString(p); }
-        public object ToType(Type t, IFormatProvider p) { return Convert.ChangeType(value, t, p); }
-        public ushort ToUInt16(IFormatProvider p) { return (ushort)value; }
-        public uint ToUInt32(IFormatProvider p) { return (uint)value; }
-        public ulong ToUInt64(IFormatProvider p) { return (ulong)value; }
     }
 }
