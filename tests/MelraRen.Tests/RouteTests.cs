@@ -276,7 +276,8 @@ namespace MelraRen.Tests
             Start();
             Ui(() => ModMain.MinitSaveRoute = true);
             Fix(44.40, 8.93);
-            Assert.True(WaitFor(() => Map.Markers.Any(m => m.Title == "Boat")));
+            // Each depth reply raises one flag that the main timer reads: a point waits for the last one.
+            Assert.True(WaitFor(() => ModMain.RouteInfoList.ListInfo.Count == 1));
             int points = 1;
             foreach (double lat in new[] { 44.401, 44.402 })
             {
