@@ -11,10 +11,10 @@ namespace MelraRen
     public class AstroTime
     {
         /// <summary>
-        /// Event times as "HH:mm" in the phone's time zone, rounded to the minute. "-" means the event does not happen in
-        /// that local day: midnight sun or polar night for the sun. The moon rises about 50 minutes
-        /// later each day, so about once a month a day has no moonrise, and another no moonset.
-        /// When an event happens twice in a day, the first one is kept.
+        /// Event times as "HH:mm" in the phone's time zone, rounded to the minute. "-" means the
+        /// event does not happen in that local day: midnight sun or polar night for the sun. The
+        /// moon rises about 50 minutes later each day, so about once a month a day has no moonrise,
+        /// and another no moonset. When an event happens twice in a day, the first one is kept.
         /// </summary>
         public string sunriseHour { get; set; }
         public string sunsetsHour { get; set; }
