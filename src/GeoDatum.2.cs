@@ -46,11 +46,11 @@ namespace MelraRen
                     // datumdesc[1] gives "U.S.A. / Alabama". Any entry added, removed or moved
                     // here must change all three arrays together. A datumCode entry only returns
                     // datums if a case below has the same text.
-                    datumCode = new string[] { "GEN-USA", "USA-AL", "USA-AR", "USA-AZ", "USA-AK", "USA-CA", "USA-CO", "USA-CT", "USA-DE", "USA-FL", "USA-GA", "USA-HI", "USA-ID", "USA-IL", "USA-IN", "USA-IA", "USA-KS", "USA-KY", "USA-LA", "USA-ME", "USA-MD", "USA-MA", "USA-MI", "USA-MN", "USA-MS", "USA-MO", "USA-NE", "USA-NV", "USA-NH", "USA-NJ", "USA-NM", "USA-NY", "USA-NC", "USA-ND", "USA-OH", "USA-OK", "USA-OR", "USA-PA", "USA-PR", "USA-RI", "USA-SC", "USA-SD", "USA-TN", "USA-TX", "USA-UT", "USA-VM", "USA-VA", "USA-WA", "USA-WV", "USA-WI", "USA-WY" };
-                    // 51 entries, the general "GEN-USA" first, then one per code. The count must
-                    // match the 51 descriptions on the next line.
-                    datumlist = new string[] { "GEN-USA", "USA-AL", "USA-AR", "USA-AZ", "USA-AK", "USA-CA", "USA-CO", "USA-CT", "USA-DE", "USA-FL", "USA-GA", "USA-HI", "USA-ID", "USA-IL", "USA-IN", "USA-IA", "USA-KS", "USA-KY", "USA-LA", "USA-ME", "USA-MD", "USA-MA", "USA-MI", "USA-MN", "USA-MS", "USA-MO", "USA-NE", "USA-NV", "USA-NH", "USA-NJ", "USA-NM", "USA-NY", "USA-NC", "USA-ND", "USA-OH", "USA-OK", "USA-OR", "USA-PA", "USA-PR", "USA-RI", "USA-SC", "USA-SD", "USA-TN", "USA-TX", "USA-UT", "USA-VM", "USA-VA", "USA-WA", "USA-WV", "USA-WI", "USA-WY" };
-                    datumdesc = new string[] { "U.S.A. North America", "U.S.A. / Alabama", "U.S.A. / Arkansas", "U.S.A. / Arizona", "U.S.A. / Alaska", "U.S.A. / California", "U.S.A. / Colorado", "U.S.A. / Connecticut", "U.S.A. / Delaware", "U.S.A. / Florida", "U.S.A. / Georgia", "U.S.A. / Hawaii", "U.S.A. / Idaho", "U.S.A. / Illinois", "U.S.A. / Indiana", "U.S.A. / Iowa", "U.S.A. / Kansas", "U.S.A. / Kentucky", "U.S.A. / Louisiana", "U.S.A. / Maine", "U.S.A. / Maryland", "U.S.A. / Massachusetts", "U.S.A. / Michigan", "U.S.A. / Minnesota", "U.S.A. / Mississippi", "U.S.A. / Missouri", "U.S.A. / Nebraska", "U.S.A. / Nevada", "U.S.A. / New Hampshire", "U.S.A. / New Jersey", "U.S.A. / New Mexico", "U.S.A. / New York", "U.S.A. / North Carolina", "U.S.A. / North Dakota", "U.S.A. / Ohio", "U.S.A. / Oklahoma", "U.S.A. / Oregon", "U.S.A. / Pennsylvania", "U.S.A. / Puerto Rico / Virgin Islands", "U.S.A. / Rhode Island", "U.S.A. / South Carolina", "U.S.A. / South Dakota", "U.S.A. / Tennessee", "U.S.A. / Texas", "U.S.A. / Utah", "U.S.A. / Vermont", "U.S.A. / Virginia", "U.S.A. / Washington", "U.S.A. / West Virginia", "U.S.A. / Wisconsin", "U.S.A. / Wyoming" };
+                    datumCode = new string[] { "GEN-USA", "USA-AL", "USA-AR", "USA-AZ", "USA-AK", "USA-CA", "USA-CO", "USA-CT", "USA-DE", "USA-FL", "USA-GA", "USA-HI", "USA-ID", "USA-IL", "USA-IN", "USA-IA", "USA-KS", "USA-KY", "USA-LA", "USA-ME", "USA-MD", "USA-MA", "USA-MI", "USA-MN", "USA-MS", "USA-MO", "USA-MT", "USA-NE", "USA-NV", "USA-NH", "USA-NJ", "USA-NM", "USA-NY", "USA-NC", "USA-ND", "USA-OH", "USA-OK", "USA-OR", "USA-PA", "USA-PR", "USA-RI", "USA-SC", "USA-SD", "USA-TN", "USA-TX", "USA-UT", "USA-VM", "USA-VA", "USA-WA", "USA-WV", "USA-WI", "USA-WY" };
+                    // 52 entries, the general "GEN-USA" first, then one per code. The count must
+                    // match the 52 descriptions on the next line.
+                    datumlist = new string[] { "GEN-USA", "USA-AL", "USA-AR", "USA-AZ", "USA-AK", "USA-CA", "USA-CO", "USA-CT", "USA-DE", "USA-FL", "USA-GA", "USA-HI", "USA-ID", "USA-IL", "USA-IN", "USA-IA", "USA-KS", "USA-KY", "USA-LA", "USA-ME", "USA-MD", "USA-MA", "USA-MI", "USA-MN", "USA-MS", "USA-MO", "USA-MT", "USA-NE", "USA-NV", "USA-NH", "USA-NJ", "USA-NM", "USA-NY", "USA-NC", "USA-ND", "USA-OH", "USA-OK", "USA-OR", "USA-PA", "USA-PR", "USA-RI", "USA-SC", "USA-SD", "USA-TN", "USA-TX", "USA-UT", "USA-VM", "USA-VA", "USA-WA", "USA-WV", "USA-WI", "USA-WY" };
+                    datumdesc = new string[] { "U.S.A. North America", "U.S.A. / Alabama", "U.S.A. / Arkansas", "U.S.A. / Arizona", "U.S.A. / Alaska", "U.S.A. / California", "U.S.A. / Colorado", "U.S.A. / Connecticut", "U.S.A. / Delaware", "U.S.A. / Florida", "U.S.A. / Georgia", "U.S.A. / Hawaii", "U.S.A. / Idaho", "U.S.A. / Illinois", "U.S.A. / Indiana", "U.S.A. / Iowa", "U.S.A. / Kansas", "U.S.A. / Kentucky", "U.S.A. / Louisiana", "U.S.A. / Maine", "U.S.A. / Maryland", "U.S.A. / Massachusetts", "U.S.A. / Michigan", "U.S.A. / Minnesota", "U.S.A. / Mississippi", "U.S.A. / Missouri", "U.S.A. / Montana", "U.S.A. / Nebraska", "U.S.A. / Nevada", "U.S.A. / New Hampshire", "U.S.A. / New Jersey", "U.S.A. / New Mexico", "U.S.A. / New York", "U.S.A. / North Carolina", "U.S.A. / North Dakota", "U.S.A. / Ohio", "U.S.A. / Oklahoma", "U.S.A. / Oregon", "U.S.A. / Pennsylvania", "U.S.A. / Puerto Rico / Virgin Islands", "U.S.A. / Rhode Island", "U.S.A. / South Carolina", "U.S.A. / South Dakota", "U.S.A. / Tennessee", "U.S.A. / Texas", "U.S.A. / Utah", "U.S.A. / Vermont", "U.S.A. / Virginia", "U.S.A. / Washington", "U.S.A. / West Virginia", "U.S.A. / Wisconsin", "U.S.A. / Wyoming" };
                     break;
                 case "04": //ARGENTINA
                     // The list is keyed under one country code but lists South America 1969
@@ -179,11 +179,15 @@ namespace MelraRen
                     break;
                 case "USA-CO": //Colorado
                     datumlist = new string[] { "NAD27-CON", "NAD27-COC", "NAD27-COS", "NAD83-CON", "NAD83-COC", "NAD83-COS" };
-                    datumdesc = new string[] { "NAD27 / Colorado North", "NAD27 / Colorado Central", "NAD27 / Colorado South", "NAD83 / Colorado North", "NAD27 / Colorado Central", "NAD83 / Colorado South" };
+                    datumdesc = new string[] { "NAD27 / Colorado North", "NAD27 / Colorado Central", "NAD27 / Colorado South", "NAD83 / Colorado North", "NAD83 / Colorado Central", "NAD83 / Colorado South" };
                     break;
                 case "USA-CT": //Connecticut
                     datumlist = new string[] { "NAD27-CT", "NAD83-CT" };
                     datumdesc = new string[] { "NAD27 / Connecticut", "NAD83 / Connecticut" };
+                    break;
+                case "USA-DE": //Delaware
+                    datumlist = new string[] { "NAD27-DE", "NAD83-DE" };
+                    datumdesc = new string[] { "NAD27 / Delaware", "NAD83 / Delaware" };
                     break;
                 case "USA-FL": //Florida
                     datumlist = new string[] { "NAD27-FLE", "NAD27-FLW", "NAD27-FLN", "NAD83-FLE", "NAD83-FLW", "NAD83-FLN" };
@@ -245,13 +249,13 @@ namespace MelraRen
                     // This list also interleaves entries, so the datum of an item can only be read
                     // from its own identifier or description, not from its position.
                     datumlist = new string[] { "NAD27-MIW", "NAD83-MIN", "NAD27-MIC", "NAD83-MIC", "NAD27-MIE", "NAD83-MIS" };
-                    datumdesc = new string[] { "NAD27 / Michigan West", "NAD83 / Michigan North", "NAD27 / Michigan Central", "NAD27 / Michigan Central", "NAD27 / Michigan East", "NAD83 / Michigan South" };
+                    datumdesc = new string[] { "NAD27 / Michigan West", "NAD83 / Michigan North", "NAD27 / Michigan Central", "NAD83 / Michigan Central", "NAD27 / Michigan East", "NAD83 / Michigan South" };
                     break;
                 case "USA-MN": //Minnesota
                     // Entries are paired by zone, NAD27 then NAD83, for North, Central and South.
                     // That gives 6 items in each array.
                     datumlist = new string[] { "NAD27-MNN", "NAD83-MNN", "NAD27-MNC", "NAD83-MNC", "NAD27-MNS", "NAD83-MNS" };
-                    datumdesc = new string[] { "NAD27 / Minnesota North", "NAD83 / Minnesota North", "NAD27 / Minnesota Central", "NAD27 / Minnesota Central", "NAD27 / Minnesota South", "NAD83 / Minnesota South" };
+                    datumdesc = new string[] { "NAD27 / Minnesota North", "NAD83 / Minnesota North", "NAD27 / Minnesota Central", "NAD83 / Minnesota Central", "NAD27 / Minnesota South", "NAD83 / Minnesota South" };
                     break;
                 case "USA-MS": //Mississipi
                     datumlist = new string[] { "NAD27-MSE", "NAD27-MSW", "NAD83-MSE", "NAD83-MSW" };
@@ -284,6 +288,10 @@ namespace MelraRen
                 case "USA-NJ": //New Jersey
                     datumlist = new string[] { "NAD27-NJ", "NAD83-NJ" };
                     datumdesc = new string[] { "NAD27 / New Jersey", "NAD83 / New Jersey" };
+                    break;
+                case "USA-NM": //New Mexico
+                    datumlist = new string[] { "NAD27-NME", "NAD27-NMC", "NAD27-NMW", "NAD83-NME", "NAD83-NMC", "NAD83-NMW" };
+                    datumdesc = new string[] { "NAD27 / New Mexico East", "NAD27 / New Mexico Central", "NAD27 / New Mexico West", "NAD83 / New Mexico East", "NAD83 / New Mexico Central", "NAD83 / New Mexico West" };
                     break;
                 case "USA-NY": //New York
                     // The New York list starts with Long Island for both datums, then has the
@@ -347,7 +355,7 @@ namespace MelraRen
                     break;
                 case "USA-UT": //Utah
                     datumlist = new string[] { "NAD27-UTN", "NAD27-UTC", "NAD27-UTS", "NAD83-UTN", "NAD83-UTC", "NAD83-UTS" };
-                    datumdesc = new string[] { "NAD27 / Utah North", "NAD27 / Utah Central", "NAD27 / Utah South", "NAD83 / Utah North", "NAD27 / Utah Central", "NAD83 / Utah South" };
+                    datumdesc = new string[] { "NAD27 / Utah North", "NAD27 / Utah Central", "NAD27 / Utah South", "NAD83 / Utah North", "NAD83 / Utah Central", "NAD83 / Utah South" };
                     break;
                 case "USA-VM": //Vermont
                     datumlist = new string[] { "NAD27-VM", "NAD83-VM" };
@@ -369,7 +377,7 @@ namespace MelraRen
                     // There are three NAD27 zones followed by three NAD83 zones, North, Central,
                     // South. Index k and k + 3 are the same zone.
                     datumlist = new string[] { "NAD27-WIN", "NAD27-WIC", "NAD27-WIS", "NAD83-WIN", "NAD83-WIC", "NAD83-WIS" };
-                    datumdesc = new string[] { "NAD27 / Wisconsin North", "NAD27 / Wisconsin Central", "NAD27 / Wisconsin South", "NAD83 / Wisconsin North", "NAD27 / Wisconsin Central", "NAD83 / Wisconsin South" };
+                    datumdesc = new string[] { "NAD27 / Wisconsin North", "NAD27 / Wisconsin Central", "NAD27 / Wisconsin South", "NAD83 / Wisconsin North", "NAD83 / Wisconsin Central", "NAD83 / Wisconsin South" };
                     break;
                 case "USA-WY": //Wyoming
                     // Two identifiers in the middle have no hyphen after the datum name. Anything

@@ -125,7 +125,7 @@ namespace MelraRen
         }
 
         /// <summary>
-        /// Swaps '.' and ',' so a number string matches the current currency decimal separator.
+        /// Swaps '.' and ',' so a number string matches the current number decimal separator.
         /// Only the separator is changed; thousands separators are not handled.
         /// </summary>
         public static string ConvertDecimal(string stringnum)
@@ -133,14 +133,14 @@ namespace MelraRen
             string convstring = stringnum;
 
             // Requires cultInfo to be set, so SetGlobal must run first.
-            if (ModMain.cultInfo.NumberFormat.CurrencyDecimalSeparator == ",")
+            if (ModMain.cultInfo.NumberFormat.NumberDecimalSeparator == ",")
             {
                 if (stringnum.Contains("."))
                 {
                     convstring = stringnum.Replace(".", ",");
                 }
             }
-            else if (ModMain.cultInfo.NumberFormat.CurrencyDecimalSeparator == ".")
+            else if (ModMain.cultInfo.NumberFormat.NumberDecimalSeparator == ".")
             {
                 if (stringnum.Contains(","))
                 {
@@ -581,7 +581,7 @@ namespace MelraRen
                     // Drops a zero minutes-and-seconds suffix (with the culture's separator) so
                     // whole degrees show only "N°". The result is padded to 14 characters so
                     // values line up.
-                    string mypre = " 0' 00" + ModMain.numbInfo.CurrencyDecimalSeparator.ToString() + "0" + Convert.ToChar(34).ToString();
+                    string mypre = " 0' 00" + ModMain.numbInfo.NumberDecimalSeparator.ToString() + "0" + Convert.ToChar(34).ToString();
                     if (mydeg.Contains(mypre)) {
                         mydeg = mydeg.Replace( mypre,"");
                     }
@@ -629,7 +629,7 @@ namespace MelraRen
                     }
                     if (minuti == 60)
                     {
-                        if (intero > 0)
+                        if (mdDegree > 0)
                             intero = intero + 1;
                         else
                             intero = intero - 1;
@@ -683,7 +683,7 @@ namespace MelraRen
         }
 
         // Converte degree°
-        public static double DegreeConvertVal(double mdDegree, double valMin, double valsec)
+        public static double DegreeConvertVal(double mdDegree, ref double valMin, ref double valsec)
         {
             int intero;
             double mdRadians = 0;
@@ -712,7 +712,7 @@ namespace MelraRen
                     }
                     if (valMin == 60)
                     {
-                        if (intero > 0)
+                        if (mdDegree > 0)
                             intero = intero + 1;
                         else
                             intero = intero - 1;

@@ -88,7 +88,7 @@ namespace MelraRen
                 // current culture's separator before parsing. RequestOk is set only on success.
                 reader.ReadToFollowing("declination");
                 mystring = reader.ReadElementContentAsString();
-                if (ModMain.numbInfo.CurrencyDecimalSeparator == ",")
+                if (ModMain.numbInfo.NumberDecimalSeparator == ",")
                     ModMain.magnDecl = ModUtil.Deg2rad(Convert.ToDouble(mystring.Replace(".", ",")));
                 else
                     ModMain.magnDecl = ModUtil.Deg2rad(Convert.ToDouble(mystring));

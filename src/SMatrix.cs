@@ -58,7 +58,7 @@ namespace MelraRen
             int spazio2 = 0;       // posiziona ultimo spazio
             int nrcar = 0;       // nr di car riliasciate
             // verifica lunghezza testo
-            if (testo1.Length < 26)
+            if (testo1.Length <= 26)
             {
                 return;
             }
@@ -1901,6 +1901,7 @@ namespace MelraRen
                     nda[i] = 0;
                 }
                 proA = Convert.ToDouble(MA.GetValue(nda));
+                MB = MCopy(MB);
                 if (!MScalar(ref MB, proA)) { return null; }
                 return MB;
             }
@@ -1911,6 +1912,7 @@ namespace MelraRen
                     ndb[i] = 0;
                 }
                 proB = Convert.ToDouble(MB.GetValue(ndb));
+                MA = MCopy(MA);
                 if (!MScalar(ref MA, proB)) { return null; }
                 return MA;
             }
@@ -2179,9 +2181,11 @@ namespace MelraRen
                         // is a vector
                         if (vrank == 1)
                         {
-                            // A rank-1 input is reshaped to n×1 so the rank-2 path can take it.
+                            // A rank-1 input is reshaped to n×1 so the rank-2 path can take it,
+                            // with the translated dimensions of a rank-2 array.
                             MA = MdimAdd(MA, true);
                             vrank = 2;
+                            ind_trasl = MdimT(vrank, new int[2] { 1, 2 });
                         }
                         // get orders
                         ndim = MOrders(MA);

@@ -1081,12 +1081,12 @@ namespace MelraRen
                         double tOrig = Math.Tan(Math.PI / 4 - phiOrig / 2) / Math.Pow((1 - ecc * sinOrig) / (1 + ecc * sinOrig), ecc / 2);
                         double tLat = Math.Tan(Math.PI / 4 - lat / 2) / Math.Pow((1 - ecc * sinLat) / (1 + ecc * sinLat), ecc / 2);
                         // One-standard-parallel form: the cone constant is sin of the origin
-                        // latitude, and the scale stays in ScaleF.
+                        // latitude, and the scale factor ScaleF goes into F.
                         if (Method == LambertConic1SP || Method == LambertConicWest)
                         {
                             mOrig = cosOrig / Math.Sqrt(1 - ecc2 * sinOrig * sinOrig);
                             nn = sinOrig;
-                            ff = mOrig / (nn * Math.Pow(tOrig, nn));
+                            ff = scale * mOrig / (nn * Math.Pow(tOrig, nn));
                         }
                         // Two-standard-parallel form: the cone constant comes from the log ratios
                         // at the parallels. The origin latitude only sets where the northing is
@@ -1154,10 +1154,13 @@ namespace MelraRen
                     {
                         lat = Deg2rad(geotemp.Latitude);
                         lon = Deg2rad(geotemp.Longitude);
-                        // The lon value with the offset added is not read below. The meridian
-                        // difference is taken from the raw longitude in degrees.
+                        // The offset is added to the copy's longitude, so the meridian difference
+                        // below is taken from the offset longitude, as ZonaUTM takes the zone.
                         if (ConvLn != 0)
-                            lon = Deg2rad(geotemp.Longitude + ConvLn);
+                        {
+                            geotemp.Longitude = geotemp.Longitude + ConvLn;
+                            lon = Deg2rad(geotemp.Longitude);
+                        }
                         alt = geotemp.Altitude;
                         if (Method == TransverseMercatorSouth)
                         {
@@ -1268,7 +1271,7 @@ namespace MelraRen
                         double nn = sinPhi1;
                         double r0 = scale * aa / Math.Tan(phi1);
                         double eLat = Math.Pow((1 + ecc * sinLat) / (1 - ecc * sinLat), ecc * bb / 2);
-                        double hh = Math.Pow(t0 * Math.Tan(Math.PI / 4 + lat / 2) / eLat, bb);
+                        double hh = t0 * Math.Pow(Math.Tan(Math.PI / 4 + lat / 2), bb) / eLat;
                         double uu = 2 * Math.Atan(hh) - Math.PI / 2;
                         // Longitude difference taken origin minus point, so positive values lie
                         // west of the origin.
@@ -1340,7 +1343,7 @@ namespace MelraRen
                         // evaluating tan at the poles inside the series.
                         double sigma0 = ecc * tanLat / Math.Sqrt(1 + tan2Lat);
                         double sigma = Math.Sinh(ecc * Math.Log((1 + sigma0) / (1 - sigma0)) / 2);
-                        double tauP = tanLat * Math.Sqrt(1 - sigma * sigma) - sigma * Math.Sqrt(1 + tan2Lat);
+                        double tauP = tanLat * Math.Sqrt(1 + sigma * sigma) - sigma * Math.Sqrt(1 + tan2Lat);
                         // Spherical transverse Mercator coordinates ξ′ (northing arc) and η′
                         // (easting arc) before the ellipsoidal correction.
                         double xiArc = a1 * Math.Atan2(tauP, cosDlon);
@@ -1732,15 +1735,15 @@ namespace MelraRen
                         lon = 0;
                         // Poles of the skew system, where the general formula would hit Atan of an
                         // infinite value.
-                        if (Math.Abs(u - 1) < soglia)
+                        if (Math.Abs(uu - 1) < soglia)
                         {
-                            lat = lonCentral;
-                            lon = Math.PI / 2;
+                            lat = Math.PI / 2;
+                            lon = lonCentral;
                         }
-                        else if (Math.Abs(u + 1) < soglia)
+                        else if (Math.Abs(uu + 1) < soglia)
                         {
-                            lat = lonCentral;
-                            lon = -Math.PI / 2;
+                            lat = -Math.PI / 2;
+                            lon = lonCentral;
                         }
                         else
                         {
@@ -1790,7 +1793,7 @@ namespace MelraRen
                         {
                             mOrig = cosOrig / Math.Sqrt(1 - ecc2 * sinOrig * sinOrig);
                             nn = sinOrig;
-                            ff = mOrig / (nn * Math.Pow(tOrig, nn));
+                            ff = scale * mOrig / (nn * Math.Pow(tOrig, nn));
                         }
                         if (Method == LambertConic2SP || Method == LambertConic2SPBelgium)
                         {
@@ -1819,7 +1822,7 @@ namespace MelraRen
                         // A point at the cone apex: the radius is zero and the power below would
                         // be undefined.
                         if (rr == 0)
-                            lat = Math.Sign(nn) * Math.PI / 4;
+                            lat = Math.Sign(nn) * Math.PI / 2;
                         else
                         {
                             double tt = Math.Pow(rr / (a1 * ff), 1 / nn);
@@ -2019,7 +2022,7 @@ namespace MelraRen
                         double n8 = n7 * n;
                         double aa = a1 / (1 + n) * (1 + n2 / 4 + n4 / 64 + n6 / 256 + 25 * n8 / 16384);
                         // Krüger β1..β8, the inverse counterparts of α in the forward series.
-                        double beta1 = n / 2 + 2 * n2 / 3 - 37 * n3 / 96 + n4 / 360 + 81 * n5 / 512 - 96199 * n6 / 604800 + 5406467.0 * n7 / 38707200.0 - 7944359.0 * n8 / 67737600.0;
+                        double beta1 = -n / 2 + 2 * n2 / 3 - 37 * n3 / 96 + n4 / 360 + 81 * n5 / 512 - 96199 * n6 / 604800 + 5406467.0 * n7 / 38707200.0 - 7944359.0 * n8 / 67737600.0;
                         double beta2 = -n2 / 48 - n3 / 15 + 437 * n4 / 1440 - 46 * n5 / 105 + 1118711.0 * n6 / 3870720.0 - 51841 * n7 / 1209600 - 24749483.0 * n8 / 348364800.0;
                         double beta3 = -17 * n3 / 480 + 37 * n4 / 840 + 209 * n5 / 4480 - 5569 * n6 / 90720 - 9261899.0 * n7 / 58060800.0 + 6457463.0 * n8 / 17740800.0;
                         double beta4 = -4397 * n4 / 161280 + 11 * n5 / 504 + 830251 * n6 / 7257600 - 466511 * n7 / 2494800 - 324154477.0 * n8 / 7664025600.0;
@@ -2027,11 +2030,11 @@ namespace MelraRen
                         double beta6 = -20648693.0 * n6 / 638668800.0 + 16363163.0 * n7 / 518918400.0 + 2204645983.0 * n8 / 12915302400.0;
                         double beta7 = -219941297.0 * n7 / 5535129600.0 + 497323811.0 * n8 / 12454041600.0;
                         double beta8 = -191773887257.0 * n8 / 3719607091200.0;
-                        // The encoded zone offset is removed. zoneOffset stays 0 when CnvLn0 was
-                        // already set, so eastings that still carry a zone prefix are then read as
-                        // lying far off the meridian.
-                        double eta = (geoPunto.X - falseE - zoneOffset) / aa;
-                        double xi = (geoPunto.Y - falseN) / aa;
+                        // The encoded zone offset is removed and k0 divided out. zoneOffset stays 0
+                        // when CnvLn0 was already set, so eastings that still carry a zone prefix
+                        // are then read as lying far off the meridian.
+                        double eta = (geoPunto.X - falseE - zoneOffset) / (scale * aa);
+                        double xi = (geoPunto.Y - falseN) / (scale * aa);
                         double etaP = eta + beta1 * Math.Cos(2 * xi) * Math.Sinh(2 * eta) + beta2 * Math.Cos(4 * xi) * Math.Sinh(4 * eta) +
                             beta3 * Math.Cos(6 * xi) * Math.Sinh(6 * eta) + beta4 * Math.Cos(8 * xi) * Math.Sinh(8 * eta) +
                             beta5 * Math.Cos(10 * xi) * Math.Sinh(10 * eta) + beta6 * Math.Cos(12 * xi) * Math.Sinh(12 * eta) +

@@ -55,6 +55,38 @@ namespace MelraRen.Tests
             Assert.Null(SMatrix.MProduct(ref a, ref b));
         }
 
+        [Fact]
+        public void VectorIsTakenAsAColumn()
+        {
+            Array root = null;
+
+            Assert.True(SMatrix.MMultiOperation(new double[] { 9 }, ref root, "sqr"));
+            Assert.Equal(3, (double)root.GetValue(0, 0));
+        }
+
+        [Fact]
+        public void ScalingByAOneByOneMatrixLeavesTheOperandAsItWas()
+        {
+            Array b = Matrix(2, 2, new double[] { 1, 2, 3, 4 });
+
+            Array product = SMatrix.MMultiProd(Matrix(1, 1, new double[] { 2 }), b, new[] { 1, 2 });
+
+            Assert.Equal(new double[,] { { 2, 4 }, { 6, 8 } }, product);
+            Assert.Equal(new double[,] { { 1, 2 }, { 3, 4 } }, b);
+        }
+
+        [Theory]
+        [InlineData("Pioggia debole e schiarite", "Pioggia debole e schiarite", "")] // 26: fits on one line
+        [InlineData("Pioggia moderata e schiarite", "Pioggia moderata e", "schiarite")]
+        public void LongTextIsSplitAtTheLastSpaceThatFits(string text, string first, string second)
+        {
+            string rest = string.Empty;
+
+            SMatrix.DividiTesto(ref text, ref rest);
+
+            Assert.Equal((first, second), (text, rest));
+        }
+
         [Theory]
         [InlineData(0.75, "3/4", false, true)]
         [InlineData(1.0 / 3, "1/3", true, true)]
