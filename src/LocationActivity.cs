@@ -48,11 +48,12 @@ namespace MelraRen
         {
             var xxx = e.Message;
         }
+        // The search runs once, here, so a stop and start again does not repeat it.
+        Location_Geocode();
     }
     protected override void OnStart()
     {
         base.OnStart();
-            Location_Geocode();
 
     }
 
@@ -140,7 +141,7 @@ namespace MelraRen
         // Close_App only unhooks and disposes the timer while it is still enabled. A timer that
         // was already stopped by a finished search stays subscribed.
         Close_App();
-        FinishAndRemoveTask();
+        Finish();
     }
 
     private void Close_App()

@@ -40,9 +40,9 @@ namespace MelraRen
             {
                 reqStr = reqStr + "," + ModMain.loc_Ctry;
             }
-            // The query is sent as plain concatenation without URL encoding, and ModMain.googleKey
-            // is appended directly after the address text.
-            reqStr = weatherRq + reqStr + ModMain.googleKey;
+            // The address text is URL encoded, and ModMain.googleKey is appended directly after
+            // it.
+            reqStr = weatherRq + Uri.EscapeDataString(reqStr) + ModMain.googleKey;
 
 
             try
@@ -60,12 +60,12 @@ namespace MelraRen
             }
             catch (WebException ex)
             {
-                string msg = ex.Message;
+                error_msg = ex.Message;
                 Location_Ko = true;
             }
             catch (Exception e2)
             {
-                string msg = e2.Message;
+                error_msg = e2.Message;
                 Location_Ko = true;
             }
         }

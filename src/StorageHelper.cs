@@ -36,11 +36,13 @@ namespace MelraRen
                     System.IO.File.Delete(path);
                 }
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                // The stream is only closed on the success path, so an exception thrown while
-                // serializing leaves the file handle open.
-                System.IO.Stream myFileStm = System.IO.File.OpenWrite(path);
-                serializer.Serialize(myFileStm, (System.Object)objectToSave);
-                myFileStm.Close();
+                // The using block closes the stream also when serializing throws, so no file handle
+                // is left open.
+                using (System.IO.Stream myFileStm = System.IO.File.OpenWrite(path))
+                {
+                    serializer.Serialize(myFileStm, (System.Object)objectToSave);
+                    myFileStm.Close();
+                }
                 return true;
             }
             catch (System.Exception ex)
@@ -64,7 +66,7 @@ namespace MelraRen
                     System.IO.Directory.CreateDirectory(folder);
                 }
                 // A failed delete is only recorded and the write still goes ahead, because
-                // CreateText truncates an existing file anyway.
+                // the writer below truncates an existing file anyway.
                 try {
                     if (System.IO.File.Exists(path)) {
                         System.IO.File.Delete(path);
@@ -75,11 +77,12 @@ namespace MelraRen
                 }
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
                 // The XML is built in memory first so that only the disk write is awaited;
-                // serializing to a StringWriter declares UTF-16 in its header.
+                // serializing to a StringWriter declares UTF-16 in its header, so the file is
+                // written as UTF-16 to match.
                 StringWriter textWriter = new StringWriter();
                 xmlSerializer.Serialize(textWriter, (System.Object)objectToSave);
                 string stm = textWriter.ToString();
-                using (StreamWriter sw = System.IO.File.CreateText(path)) {
+                using (StreamWriter sw = new StreamWriter(path, false, Encoding.Unicode)) {
                     await sw.WriteAsync(stm);
                     sw.Close();
                 }
@@ -271,7 +274,7 @@ namespace MelraRen
                 return stringWriter.ToString();
             }
             catch (Exception ex) {
-                string error = ex.Message;
+                ErrStorage = ex.Message;
                 return null;
             }
         }

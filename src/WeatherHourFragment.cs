@@ -10,17 +10,16 @@ using Android.Widget;
 namespace MelraRen
 {
     /// <summary>
-    /// Holds one page of hourly forecasts. The views are static fields, so only the most recently
-    /// created page holds them.
+    /// Holds one page of hourly forecasts in its own views.
     /// </summary>
     internal class WeatherHourFragment : Fragment, IUpdateable
     {
         static string position = "position";
         static string titletxt = "title";
-        private static TextView DataLocation;
-        private static TextView PageTitle;
-        private static ListView myListView;
-        private static View myView;
+        private TextView DataLocation;
+        private TextView PageTitle;
+        private ListView myListView;
+        private View myView;
         private List<OpenForecastPeriod> tableItems;
         // ------------------------------------------------------------
         // Create Fragment
@@ -118,9 +117,10 @@ namespace MelraRen
         // ------------------------------------------------------------
         public void Update()
         {
-            // Reloads the page stored in ModMain.hoursnrFrame into the static views, which may
-            // belong to a different page than this fragment.
-            LoadData(ModMain.hoursnrFrame);
+            // Reloads the page stored in ModMain.hoursnrFrame; only the fragment at that position
+            // reloads, into its own views.
+            if (Arguments.GetInt(position, 1) == ModMain.hoursnrFrame)
+                LoadData(ModMain.hoursnrFrame);
         }
     }
 }

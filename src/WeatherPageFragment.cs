@@ -24,23 +24,22 @@ namespace MelraRen
     {
         static string position = "position";
         static string titletxt = "title";
-        private static TextView DataLocation;
-        private static TextView PageTitle;
-        private static ListView myListView;
+        private TextView DataLocation;
+        private TextView PageTitle;
+        private ListView myListView;
         /// <summary>
-        /// Each page has its own static view slot, but the list and text fields are shared statics,
-        /// so only the most recently created page's controls are filled in.
+        /// Each page holds its own views, so a page's controls are filled in on that page.
         /// </summary>
-        private static View myView0;
-        private static View myView1;
-        private static View myView2;
-        private static View myView3;
+        private View myView0;
+        private View myView1;
+        private View myView2;
+        private View myView3;
 
-        private static TextView sun_rise;
-        private static TextView sun_sets;
-        private static TextView moonrise;
-        private static TextView moonsets;
-        private static ImageView imageMoon;
+        private TextView sun_rise;
+        private TextView sun_sets;
+        private TextView moonrise;
+        private TextView moonsets;
+        private ImageView imageMoon;
 
         private ImageButton BtnHours;
         private ImageButton BtnChart;
@@ -249,9 +248,10 @@ namespace MelraRen
         // ------------------------------------------------------------
         public void Update()
         {
-            // Which page gets reloaded comes from ModMain.actDataFrame, not from this fragment's
-            // own position.
-            LoadData(ModMain.actDataFrame);
+            // Which page gets reloaded comes from ModMain.actDataFrame; only the fragment at that
+            // position reloads, into its own views.
+            if (Arguments.GetInt(position, 1) == ModMain.actDataFrame)
+                LoadData(ModMain.actDataFrame);
         }
 
     }

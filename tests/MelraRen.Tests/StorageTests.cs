@@ -35,6 +35,16 @@ namespace MelraRen.Tests
             Assert.Equal("y", ((BoatState)storage.Data).InitDatSonar);
         }
 
+        [Fact]
+        public async System.Threading.Tasks.Task SettingsSavedAsyncReadBack()
+        {
+            var storage = new StorageHelper();
+            await storage.SaveFileObjectAsync("BoatPilot", "Settings", new BoatState { InitDatSonar = "y" });
+
+            Assert.True(storage.GetFileObject<BoatState>("BoatPilot", "Settings"));
+            Assert.Equal("y", ((BoatState)storage.Data).InitDatSonar);
+        }
+
         [Theory]
         [InlineData(null)] // never saved
         [InlineData("<BoatState><InitNumSonar>three")] // damaged

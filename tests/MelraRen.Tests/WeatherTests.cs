@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
@@ -49,6 +50,14 @@ namespace MelraRen.Tests
 
         static int Rows(int listId) { int n = 0; Ui(() => n = Find<ListView>(listId).Rows().Count); return n; }
 
+        /// <summary>The view of page n of the pager, shown or not.</summary>
+        static View PageView(int pagerId, int n)
+        {
+            View view = null;
+            Ui(() => view = Find<ViewPager>(pagerId).Adapter.Page(n, Current).View);
+            return view;
+        }
+
         static void Search(string name, string country)
         {
             Click(Resource.Id.btnPlaces);
@@ -81,6 +90,9 @@ namespace MelraRen.Tests
                 Points[(int)Math.Round(double.Parse(p.windDegre.TrimEnd('°'), CultureInfo.CurrentCulture) / 22.5) % 16], p.windDirez));
             Page(1);
             Assert.Equal(15, Rows(Resource.Id.list));
+            // Back on page 0, the daily page keeps its own rows.
+            Page(0);
+            Assert.Equal(15, PageView(Resource.Id.weatherPager, 1).FindViewById<ListView>(Resource.Id.list).Rows().Count);
 
             var astro = new AstroTime(BoatLat, BoatLon, DateTime.Today);
             Page(2);
@@ -136,6 +148,26 @@ namespace MelraRen.Tests
         }
 
         [Fact]
+        public void PlaceListTurnedOffAndOnAgainSearchesOnceAndPicksOncePerTap()
+        {
+            OpenWeather();
+            Assert.True(ForecastShown(Str(Resource.String.weatherBoat)));
+            Search("Split", "");
+            Assert.True(WaitFor(() => Current is LocationActivity && Rows(Resource.Id.View_scrollView) == 1));
+            // The screen turned off and on again.
+            Ui(() =>
+            {
+                foreach (string step in new[] { "OnPause", "OnStop", "OnStart", "OnResume" })
+                    typeof(LocationActivity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Current, null);
+            });
+            Settle(1500);
+            Delegate taps = null;
+            Ui(() => taps = (Delegate)typeof(AdapterView).GetField("ItemClick", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Find<ListView>(Resource.Id.View_scrollView)));
+            Assert.Single(taps.GetInvocationList());
+            Assert.Equal(1, Rows(Resource.Id.View_scrollView));
+        }
+
+        [Fact]
         public void HoursButtonOpensOnePagePerDayWithAllPeriods()
         {
             OpenWeather();
@@ -150,6 +182,9 @@ namespace MelraRen.Tests
             Page(days.Count - 1);
             Assert.Equal(days.Last().dateofday, Text(Resource.Id.dtvl_name));
             Assert.Equal(days.Last().HoursWeathr.Count, Rows(Resource.Id.list));
+            // Back on the first day, the last day's page keeps its own day.
+            Page(0);
+            Assert.Equal(days.Last().dateofday, PageView(Resource.Id.hoursPager, days.Count - 1).FindViewById<TextView>(Resource.Id.dtvl_name).Text);
         }
 
         [Fact]
