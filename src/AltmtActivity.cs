@@ -309,6 +309,8 @@ namespace MelraRen
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (timerChart.Enabled) timerChart.Stop();
+            timerChart.Dispose();
         }
 
         public override void OnBackPressed()
@@ -452,9 +454,9 @@ namespace MelraRen
                 // the same length along a great circle.
                 ModMain.ElevationDistance = Geo3D.GeoDistance(ModMain.ElevationPointG[0], ModMain.ElevationPointG[1]);
 
-                // The end index is the upper bound minus one, which is the last interpolated point
+                // The end index is the upper bound minus two, which is the last interpolated point
                 // (index ElevationNrXpoint), given the two trailing empty slots.
-                GetGoogleElevations(0, ModMain.ElevationPointG.GetUpperBound(0)-1);
+                GetGoogleElevations(0, ModMain.ElevationPointG.GetUpperBound(0)-2);
             }
             catch (System.Exception ex)
             {

@@ -78,11 +78,10 @@ namespace MelraRen
                 else 
                 { //Used to reset position in the count...
                     // With no humidity, temperature or pressure sensor, page 2 reuses the route
-                    // layout, but LoadControls and LoadData get frame 2 and look for controls that
-                    // DataPage1 does not contain.
+                    // layout and shows the route page.
                     myView1 = inflater.Inflate(Resource.Layout.DataPage1, container, false);
-                    LoadControls(frame, ref myView1);
-                    LoadData(frame);
+                    LoadControls(1, ref myView1);
+                    LoadData(1);
                     return myView1;
                 }
             }
@@ -189,7 +188,7 @@ namespace MelraRen
                     ModMain.ancDistance = System.Math.Sqrt(System.Math.Pow(ModMain.dist_reale, 2) + System.Math.Pow(ModMain.dislivello, 2));
                 }
                 TxtActDist.Text = ModUtil.Unit_Convert(ModMain.actDistance, "0.00");
-                UniActDist.Text = ModMain.MinitUnit;
+                UniActDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
                 TxtTotDist.Text = ModUtil.Unit_Convert(ModMain.totDistance, "0.00");
                 UniTotDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
             }

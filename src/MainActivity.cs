@@ -238,6 +238,10 @@ namespace MelraRen
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            // stops the clock and the location updates; a new screen starts from the beginning
+            if ((timerMain != null) && (timerMain.Enabled)) { timerMain.Stop(); timerMain.Dispose(); }
+            StopLocationUpdate();
+            ModMain.mainStart = false;
         }
         
         protected override void OnResume()
@@ -496,7 +500,7 @@ namespace MelraRen
             try
             {
                 ViewGroup.LayoutParams BoatBtns = BtnWeathr.LayoutParameters;
-                int btnlength = (int)Resources.DisplayMetrics.Density * (ModMain.ddpWidth - 18) / 8;
+                int btnlength = (int)(Resources.DisplayMetrics.Density * (ModMain.ddpWidth - 18) / 8);
                 BoatBtns.Width = btnlength;
                 BoatBtns.Height = btnlength;
                 
@@ -1596,7 +1600,7 @@ namespace MelraRen
         //*****************************************************
         private void DrawRoute()
         {
-            if (ModMain.numPointn >= 6000)
+            if (ModMain.numPointn >= 5999)
             {
                 TxtMessage.SetBackgroundColor(Android.Graphics.Color.Red);
                 TxtMessage.Text = Resources.GetString(Resource.String.errNumAltim);
@@ -1918,10 +1922,10 @@ namespace MelraRen
 
         public void HandleLocationDisable()
         {
+            StopLocationUpdate();
             GPStarted = false;
             TxtMessage.SetBackgroundColor(Android.Graphics.Color.Red);
             TxtMessage.Text = Resources.GetString(Resource.String.errNoGPS1);
-            StopLocationUpdate();
             BtnStarts.Visibility = ViewStates.Visible;
             BarWorking.Indeterminate = false;
             BarWorking.Visibility = ViewStates.Gone;
@@ -2052,7 +2056,7 @@ namespace MelraRen
                 if ((difseconds >= (times_MLine)) && (mydistance >= metri_MLine))
                 {
                     DrawRoute();
-                    if (ModMain.MinitSaveRoute)  // Datapoing.Points
+                    if (ModMain.MinitSaveRoute && (ModMain.numPointn < 5999))  // Datapoing.Points
                     {
                         ModMain.numPointn++;
                         ModMain.geopointn[ModMain.numPointn] = ModMain.geoPointP;
@@ -2368,6 +2372,7 @@ namespace MelraRen
                     if (AudioAlarm == null) AudioAlarm = new MediaPlayer();
                     if (!AudioAlarm.IsPlaying)
                     {
+                        AudioAlarm.Release();
                         if (suono.Trim() == "uboat") { alarmedOn = true; AudioAlarm = MediaPlayer.Create(this, Resource.Raw.uboat); }
                         else { volum = (float)(ModMain.MinitVolume * 0.75); AudioAlarm = MediaPlayer.Create(this, Resource.Raw.ship); }
                         AudioAlarm.SetVolume(volum, volum);

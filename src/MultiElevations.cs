@@ -25,7 +25,7 @@ namespace MelraRen
 
         /// <summary>
         /// Asks for points[iniPoint] to points[endPoint], both included, endPoint capped at the
-        /// last index and null slots skipped (the altimeter's endPoint is an empty slot). On
+        /// last index and null slots skipped. On
         /// success every point asked for gets its Altitude, ModMain.ElevationNrPoints becomes the
         /// number of points filled and then ModMain.ElevationsLoaded is set; on failure no point
         /// changes and ModMain.ElevationsLoadKo is set. Being async void, it cannot be awaited.

@@ -299,6 +299,28 @@ namespace MelraRen.Tests
             Assert.Equal(3, saved.Nr_points);
         }
 
+        [Fact]
+        public void TheRecordedTrackStopsWhenItsPointsAreFull()
+        {
+            Start();
+            Ui(() => ModMain.MinitSaveRoute = true);
+            Fix(44.40, 8.93);
+            Assert.True(WaitFor(() => ModMain.RouteInfoList.ListInfo.Count == 1));
+            // A long trip: the last of the 6000 track points is recorded.
+            Ui(() =>
+            {
+                for (int i = 1; i < 6000; i++) ModMain.geopointn[i] = ModMain.geopointn[0];
+                ModMain.numPointn = 5999;
+                ModMain.datepoin1 = DateTime.Now.AddSeconds(-10);
+            });
+            int crashes = Android.OS.Looper.Crashes.Count;
+            Fix(44.401, 8.93);
+
+            Assert.Equal(crashes, Android.OS.Looper.Crashes.Count);
+            Assert.Equal(5999, ModMain.numPointn);
+            Assert.Single(Map.Polylines.Single().Points);
+        }
+
         static RoutePoints SavedRoute(string name, params double[] lats)
         {
             var route = new RoutePoints { NameRoute = name, NoteRoute = "note " + name };

@@ -61,6 +61,24 @@ namespace MelraRen.Tests
             Assert.Equal(44.40, GoogleMap.Current.CameraPosition.Target.Latitude, 6);
         }
 
+        /// <summary>The system ends the main screen and makes it again: the new one starts as the first did.</summary>
+        [Fact]
+        public void MainScreenMadeAgainStartsAfresh()
+        {
+            Start();
+            Fix(44.40, 8.93);
+            Ui(() => Current.Finish());
+            Settle();
+            int crashes = Android.OS.Looper.Crashes.Count;
+            Application.Context.StartActivity(new Android.Content.Intent(Application.Context, typeof(MainActivity)));
+            Settle();
+
+            Assert.Equal(crashes, Android.OS.Looper.Crashes.Count);
+            Fix(44.41, 8.94);
+            Assert.True(WaitFor(() => Titles().Contains("Boat")));
+            Assert.Contains(Str(Resource.String.TxtLatitude), Text(Resource.Id.TxtMessage));
+        }
+
         [Fact]
         public void ButtonsSwapCycleTheMapOpenPagesRestartAndClose()
         {
