@@ -346,7 +346,7 @@ namespace MelraRen
         private void BtnIndietro_Click(object sender, EventArgs e)
         {
             CloseAltimeter();
-            this.FinishAndRemoveTask();
+            this.Finish();
         }
 
         private void LoadChartPoints()

@@ -81,7 +81,7 @@ namespace MelraRen
         }
         private void Anim_AnimationEnd(object sender, global::Android.Views.Animations.Animation.AnimationEndEventArgs e)
         {
-            this.FinishAndRemoveTask();
+            this.Finish();
         }
 
     }

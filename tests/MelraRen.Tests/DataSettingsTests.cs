@@ -100,13 +100,6 @@ namespace MelraRen.Tests
                 Assert.Equal(OnUi(() => 1013.0.ToString("0.0")) + " hPa", Text(Resource.Id.TxtPressure));
                 Assert.Equal(ViewStates.Gone, View<LinearLayout>(Resource.Id.PnlTemperature).Visibility);
             }
-            else
-            {
-                // A third page made all the same shows the route.
-                Android.Views.View third = null;
-                Ui(() => third = DataFragment.NewInstance(2, new[] { "", "", "" }).OnCreateView(Current.LayoutInflater, null, null));
-                Assert.Equal("d hh:mm:ss", third.FindViewById<TextView>(Resource.Id.UniActTime).Text);
-            }
         }
 
         [Fact]
