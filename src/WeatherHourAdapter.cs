@@ -22,8 +22,8 @@ namespace MelraRen
         }
 
         /// <summary>
-        /// The page reloads the day in ModMain.hoursnrFrame before the base result keeps it in
-        /// place.
+        /// The page of the day in ModMain.hoursnrFrame reloads its own views before the base result
+        /// keeps it in place.
         /// </summary>
         public override int GetItemPosition(Java.Lang.Object @object)
         {

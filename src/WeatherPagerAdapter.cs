@@ -22,8 +22,8 @@ namespace MelraRen
         }
 
         /// <summary>
-        /// As DataPagerAdapter: the page reloads the frame in ModMain.actDataFrame before the base
-        /// result keeps it in place.
+        /// The page at ModMain.actDataFrame reloads its own views before the base result keeps it
+        /// in place.
         /// </summary>
         public override int GetItemPosition(Java.Lang.Object @object)
         {
