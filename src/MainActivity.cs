@@ -2224,23 +2224,23 @@ namespace MelraRen
                 double dimLat = Geo3D.GeoDistance(latlnNW, latlnNE) * 9 / 10;
                 double dimLon = Geo3D.GeoDistance(latlnNW, latlnSW) * 9 / 10;
                 double distfrsb = 0;
-                double diststfr = 0;
+                double azimstfr = 0;
 
                 if (ModMain.dimHeight < ModMain.dimWidth)
                 {
                     vercell = 5;
                     horcell = 6;
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 10, 2) + Math.Pow(dimLon / 20, 2));
-                    diststfr = Math.Atan( dimLat * 2 / dimLon);
+                    azimstfr = Math.Atan( dimLat * 2 / dimLon);
                 }
                 else
                 {
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 20, 2) + Math.Pow(dimLon / 10, 2));
-                    diststfr = Math.Atan( dimLat / (dimLon * 2));
+                    azimstfr = Math.Atan( dimLat / (dimLon * 2));
                 }
 
                 PointLocation Point1 = new PointLocation(latlnSW.Latitude, latlnSW.Longitude, 0);
-                ModMain.ElevationPointG[0] = Geo3D.GetPositionPointOnRoute(Point1, diststfr, distfrsb);
+                ModMain.ElevationPointG[0] = Geo3D.GetPositionPointOnRoute(Point1, azimstfr, distfrsb);
                 ModMain.MinitNumSonar++;
 
                 for (i = 1; i < vercell; i++)
