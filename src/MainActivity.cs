@@ -1827,9 +1827,9 @@ namespace MelraRen
                     }
                     else
                     {
-                        string param = string.Empty;
-                        PilotPointsSnippet(pinIndex, ModMain.geopoints[pinIndex], ref param);
-                        puntoPin[pinIndex].Snippet = param;
+                        string snippet = string.Empty;
+                        PilotPointsSnippet(pinIndex, ModMain.geopoints[pinIndex], ref snippet);
+                        puntoPin[pinIndex].Snippet = snippet;
                         puntoPin[pinIndex].ShowInfoWindow();
                         show_Pin[pinIndex] = true;
                     }
