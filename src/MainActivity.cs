@@ -1310,7 +1310,7 @@ namespace MelraRen
                 altimCollection = null;
             }
             LineAltim = AnchorMap.AddPolyline(new PolylineOptions());
-            LineAltim.Color = (int)Android.Graphics.Color.Red;
+            LineAltim.Color = Android.Graphics.Color.Red;
             LineAltim.Width = (int)(2 * ModMain.chartextscale);
             altimCollection = new List<LatLng>();
             altimCollection.Add(new LatLng(ModMain.geopunto1.Latitude, ModMain.geopunto1.Longitude));
@@ -1326,7 +1326,7 @@ namespace MelraRen
                 loc_collection.Add(point);
                 if (lineMap == null) { lineMap = MyMap.AddPolyline(new PolylineOptions()); }
                 // path settings:
-                lineMap.Color = (int)colore;
+                lineMap.Color = colore;
                 lineMap.Width = (int)(3 * ModMain.chartextscale);
                 lineMap.Points = loc_collection;
                 numMapLines++;
