@@ -352,8 +352,7 @@ namespace MelraRen
 
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;     
+            return (int)((pixelValue) / Resources.DisplayMetrics.Density);
         }
 
         //********************************************************************
