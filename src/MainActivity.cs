@@ -1671,7 +1671,7 @@ namespace MelraRen
         //*******************************************************
         private void StartMapFragment()
         {
-            int typemap = 1;
+            int typemap = GoogleMap.MapTypeNormal;
             try 
             {
                 _mapFragment = (SupportMapFragment)SupportFragmentManager.FindFragmentByTag("map");
