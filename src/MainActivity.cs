@@ -352,8 +352,7 @@ namespace MelraRen
 
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;     
+            return (int)((pixelValue) / Resources.DisplayMetrics.Density);
         }
 
         //********************************************************************
@@ -1310,7 +1309,7 @@ namespace MelraRen
                 altimCollection = null;
             }
             LineAltim = AnchorMap.AddPolyline(new PolylineOptions());
-            LineAltim.Color = (int)Android.Graphics.Color.Red;
+            LineAltim.Color = Android.Graphics.Color.Red;
             LineAltim.Width = (int)(2 * ModMain.chartextscale);
             altimCollection = new List<LatLng>();
             altimCollection.Add(new LatLng(ModMain.geopunto1.Latitude, ModMain.geopunto1.Longitude));
@@ -1326,7 +1325,7 @@ namespace MelraRen
                 loc_collection.Add(point);
                 if (lineMap == null) { lineMap = MyMap.AddPolyline(new PolylineOptions()); }
                 // path settings:
-                lineMap.Color = (int)colore;
+                lineMap.Color = colore;
                 lineMap.Width = (int)(3 * ModMain.chartextscale);
                 lineMap.Points = loc_collection;
                 numMapLines++;
@@ -1672,7 +1671,7 @@ namespace MelraRen
         //*******************************************************
         private void StartMapFragment()
         {
-            int typemap = 1;
+            int typemap = GoogleMap.MapTypeNormal;
             try 
             {
                 _mapFragment = (SupportMapFragment)SupportFragmentManager.FindFragmentByTag("map");
@@ -1827,9 +1826,9 @@ namespace MelraRen
                     }
                     else
                     {
-                        string param = string.Empty;
-                        PilotPointsSnippet(pinIndex, ModMain.geopoints[pinIndex], ref param);
-                        puntoPin[pinIndex].Snippet = param;
+                        string snippet = string.Empty;
+                        PilotPointsSnippet(pinIndex, ModMain.geopoints[pinIndex], ref snippet);
+                        puntoPin[pinIndex].Snippet = snippet;
                         puntoPin[pinIndex].ShowInfoWindow();
                         show_Pin[pinIndex] = true;
                     }
@@ -2224,23 +2223,23 @@ namespace MelraRen
                 double dimLat = Geo3D.GeoDistance(latlnNW, latlnNE) * 9 / 10;
                 double dimLon = Geo3D.GeoDistance(latlnNW, latlnSW) * 9 / 10;
                 double distfrsb = 0;
-                double diststfr = 0;
+                double azimstfr = 0;
 
                 if (ModMain.dimHeight < ModMain.dimWidth)
                 {
                     vercell = 5;
                     horcell = 6;
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 10, 2) + Math.Pow(dimLon / 20, 2));
-                    diststfr = Math.Atan( dimLat * 2 / dimLon);
+                    azimstfr = Math.Atan( dimLat * 2 / dimLon);
                 }
                 else
                 {
                     distfrsb = Math.Sqrt(Math.Pow(dimLat / 20, 2) + Math.Pow(dimLon / 10, 2));
-                    diststfr = Math.Atan( dimLat / (dimLon * 2));
+                    azimstfr = Math.Atan( dimLat / (dimLon * 2));
                 }
 
                 PointLocation Point1 = new PointLocation(latlnSW.Latitude, latlnSW.Longitude, 0);
-                ModMain.ElevationPointG[0] = Geo3D.GetPositionPointOnRoute(Point1, diststfr, distfrsb);
+                ModMain.ElevationPointG[0] = Geo3D.GetPositionPointOnRoute(Point1, azimstfr, distfrsb);
                 ModMain.MinitNumSonar++;
 
                 for (i = 1; i < vercell; i++)
