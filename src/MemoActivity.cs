@@ -26,7 +26,7 @@ namespace MelraRen
         /// True while the list holds only the placeholder row; item clicks are attached only when
         /// this is false, so the placeholder never opens the route menu.
         /// </summary>
-        private bool noneEmptylist;
+        private bool emptyList;
         TableItem selectedItem;
         string titleOfItem;
         private string subItemText;
@@ -50,7 +50,7 @@ namespace MelraRen
                 // создаём список если он пуст
                 if (!storageHelp.GetFileObject<System.Collections.ObjectModel.ObservableCollection<RoutePoints>>("BoatPilot", "RouteList"))
                 {
-                    noneEmptylist = true;
+                    emptyList = true;
                     tableItems.Add(new TableItem { Heading = Resources.GetString(Resource.String.memoryEmpty), SubHeading = "", ImageResourceId = Resource.Drawable.MemoIcon });
                 }
                 else
@@ -58,12 +58,12 @@ namespace MelraRen
                     RouteClass.MemoryList = (System.Collections.ObjectModel.ObservableCollection<RoutePoints>)storageHelp.Data;
                     if (RouteClass.MemoryList.Count == 0)
                     {
-                        noneEmptylist = true;
+                        emptyList = true;
                         tableItems.Add(new TableItem { Heading = Resources.GetString(Resource.String.memoryEmpty), SubHeading = "", ImageResourceId = Resource.Drawable.MemoIcon });
                     }
                     else
                     {
-                        noneEmptylist = false;
+                        emptyList = false;
                         // Rows are added in MemoryList order, so a row's position matches its
                         // route's index until rows are removed.
                         foreach (var item in RouteClass.MemoryList)
@@ -80,7 +80,7 @@ namespace MelraRen
                 // The adapter is rebuilt rather than notified whenever tableItems changes.
                 listView.Adapter = new ViewScreenAdapter(this, tableItems);
 
-                if (!noneEmptylist)
+                if (!emptyList)
                 {
                     // обработка клика по пункту меню
                     listView.ItemClick += ListView_ItemClick;
@@ -177,7 +177,7 @@ namespace MelraRen
             if (tableItems.Count == 0)
             {
                 listView.ItemClick -= ListView_ItemClick;
-                noneEmptylist = true;
+                emptyList = true;
                 tableItems.Add(new TableItem { Heading = Resources.GetString(Resource.String.memoryEmpty), SubHeading = "", ImageResourceId = Resource.Drawable.MemoIcon });
             }
 
@@ -215,7 +215,7 @@ namespace MelraRen
             ModMain.VirtRouteNote = string.Empty;
 
             listView.ItemClick -= ListView_ItemClick;
-            noneEmptylist = true;
+            emptyList = true;
             tableItems.Clear();
             tableItems.Add(new TableItem { Heading = Resources.GetString(Resource.String.memoryEmpty), SubHeading = "", ImageResourceId = Resource.Drawable.MemoIcon });
             listView.Adapter = new ViewScreenAdapter(this, tableItems);
