@@ -113,10 +113,10 @@ namespace MelraRen
         void Menu_MenuItemClick(object sender, PopupMenu.MenuItemClickEventArgs e)
         {
             int order = e.Item.Order;
-            var test = e.Item.TitleFormatted;
+            var title = e.Item.TitleFormatted;
             // Menu items are matched by their displayed title against the localized strings, so
             // the menu resource titles must use these same string resources.
-            if (test.ToString() == Resources.GetString(Resource.String.memoMenuLoad))
+            if (title.ToString() == Resources.GetString(Resource.String.memoMenuLoad))
             {
                 // Routes are matched to the tapped row by trimmed name, not by position; when
                 // names repeat, the first match in MemoryList is used.
@@ -131,13 +131,13 @@ namespace MelraRen
                 return;
             }
 
-            if (test.ToString() == Resources.GetString(Resource.String.cancel))
+            if (title.ToString() == Resources.GetString(Resource.String.cancel))
             {
                 CancRoute();
                 return;
             }
 
-            if (test.ToString() == Resources.GetString(Resource.String.memoMenuCancloadAll))
+            if (title.ToString() == Resources.GetString(Resource.String.memoMenuCancloadAll))
             {
                 Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(this);
                 alert.SetPositiveButton(Resources.GetString(Resource.String.ok), (msgsender, args) => { CancAllRoutes(); })
