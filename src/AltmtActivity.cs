@@ -561,11 +561,11 @@ namespace MelraRen
                 {
                     // Integer division of point index by steps per segment gives the label; index
                     // 0 shows the start marker instead.
-                    appoNr = System.Convert.ToInt32(ModMain.inizChart / ModMain.ElevationNrXpoint);
+                    appoNr = ModMain.inizChart / ModMain.ElevationNrXpoint;
                     lblIniz.Text = appoNr.ToString();
                 }
 
-                appoNr = System.Convert.ToInt32(ModMain.fineChart / ModMain.ElevationNrXpoint);
+                appoNr = ModMain.fineChart / ModMain.ElevationNrXpoint;
                 lblFine.Text = appoNr.ToString();
 
                 ModMain.ElevatnPoint = ModMain.geoPointP.Altitude;
