@@ -583,21 +583,21 @@ namespace MelraRen
                 txtFine.Text = ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.fineChart].Latitude, "0.0000").Replace(",", ".") + "|" +
                                ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.fineChart].Longitude, "0.0000").Replace(",", ".");
 
-                string a1;
+                string altLabel;
                 // Positive altitude is labelled as altitude; zero or negative is labelled as
                 // depth.
                 if (ModMain.Points_chart[ModMain.inizChart].Altitude > 0)
-                    a1 = Resources.GetString(Resource.String.AltimeterAltitude);
+                    altLabel = Resources.GetString(Resource.String.AltimeterAltitude);
                 else
-                    a1 = Resources.GetString(Resource.String.AltimeterDepth);
+                    altLabel = Resources.GetString(Resource.String.AltimeterDepth);
 
-                altIniz.Text = a1 + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.inizChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                altIniz.Text = altLabel + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.inizChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
 
                 if (ModMain.Points_chart[ModMain.fineChart].Altitude > 0)
-                    a1 = Resources.GetString(Resource.String.AltimeterAltitude);
+                    altLabel = Resources.GetString(Resource.String.AltimeterAltitude);
                 else
-                    a1 = Resources.GetString(Resource.String.AltimeterDepth);
-                   altFine.Text = a1 + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.fineChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                    altLabel = Resources.GetString(Resource.String.AltimeterDepth);
+                   altFine.Text = altLabel + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.fineChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
 
                 SetChartAttributes();
                 StorageHelper mySerialize = new StorageHelper();
