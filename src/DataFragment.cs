@@ -33,16 +33,16 @@ namespace MelraRen
         }
         /// <summary>
         /// Stores the page index and that page's title in the arguments bundle, so both are
-        /// restored when the fragment is recreated. The data array must have an entry at index
+        /// restored when the fragment is recreated. The titles array must have an entry at index
         /// frame.
         /// </summary>
-        public static DataFragment NewInstance(int frame, string[] data)
+        public static DataFragment NewInstance(int frame, string[] titles)
         {
             var f = new DataFragment();
             //get the input parameters...
             Bundle args = new Bundle();
             args.PutInt(position, frame);
-            args.PutString(titletxt, data[frame]);
+            args.PutString(titletxt, titles[frame]);
             f.Arguments = args;
             return f;
         }
@@ -89,11 +89,11 @@ namespace MelraRen
 
         void LoadControls(int frame, ref Android.Views.View myView)
         {
-            string data = Arguments.GetString(titletxt, "");
+            string title = Arguments.GetString(titletxt, "");
             if (frame == 0)
             {
                 DataPointTitle = (TextView)myView.FindViewById(Resource.Id.DataPointTitle);
-                DataPointTitle.Text = data; // effective title of the page...
+                DataPointTitle.Text = title; // effective title of the page...
                 TxtLatStart = (TextView)myView.FindViewById(Resource.Id.TxtLatStart);
                 TxtLongStart = (TextView)myView.FindViewById(Resource.Id.TxtLongStart);
                 TxtLatitudes = (TextView)myView.FindViewById(Resource.Id.TxtLatitudes);
@@ -109,7 +109,7 @@ namespace MelraRen
             else if (frame == 1)
             {
                 DataRouteTitle = (TextView)myView.FindViewById(Resource.Id.DataRouteTitle);
-                DataRouteTitle.Text = data; // effective title of the page...
+                DataRouteTitle.Text = title; // effective title of the page...
                 TxtActTime = (TextView)myView.FindViewById(Resource.Id.TxtActTime);
                 UniActTime = (TextView)myView.FindViewById(Resource.Id.UniActTime);
                 TxtActSpeed = (TextView)myView.FindViewById(Resource.Id.TxtActSpeed);
@@ -126,7 +126,7 @@ namespace MelraRen
             else if (frame == 2)
             {
                 BarometerTitle = (TextView)myView.FindViewById(Resource.Id.BarometerTitle);
-                BarometerTitle.Text = data; // effective title of the frame page...
+                BarometerTitle.Text = title; // effective title of the frame page...
                 PnlTemperature = (LinearLayout)myView.FindViewById(Resource.Id.PnlTemperature);
                 TxtTemperature = (TextView)myView.FindViewById(Resource.Id.TxtTemperature);
                 PnlPressure = (LinearLayout)myView.FindViewById(Resource.Id.PnlPressure);
