@@ -120,11 +120,11 @@ namespace MelraRen
             {
                 // Routes are matched to the tapped row by trimmed name, not by position; when
                 // names repeat, the first match in MemoryList is used.
-                foreach (RoutePoints sd in RouteClass.MemoryList)
+                foreach (RoutePoints route in RouteClass.MemoryList)
                 {
-                    if (sd.NameRoute.Trim() == titleOfItem.Trim())
+                    if (route.NameRoute.Trim() == titleOfItem.Trim())
                     {
-                        LoadRoute(sd);
+                        LoadRoute(route);
                         break;
                     }
                 }
