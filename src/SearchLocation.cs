@@ -15,7 +15,7 @@ namespace MelraRen
         public bool Location_Ko { get; set; }
         public String error_msg;
 
-        private String weatherRq = "https://maps.googleapis.com/maps/api/geocode/xml?address=";
+        private String geocodeRq = "https://maps.googleapis.com/maps/api/geocode/xml?address=";
 
         public SearchLocation()
         {
@@ -42,7 +42,7 @@ namespace MelraRen
             }
             // The address text is URL encoded, and ModMain.googleKey is appended directly after
             // it.
-            reqStr = weatherRq + Uri.EscapeDataString(reqStr) + ModMain.googleKey;
+            reqStr = geocodeRq + Uri.EscapeDataString(reqStr) + ModMain.googleKey;
 
 
             try
