@@ -46,7 +46,7 @@ namespace MelraRen
         }
         catch (System.Exception e)
         {
-            var xxx = e.Message;
+            var error = e.Message;
         }
         // The search runs once, here, so a stop and start again does not repeat it.
         Location_Geocode();
@@ -112,7 +112,7 @@ namespace MelraRen
                         }
                         catch (System.Exception er)
                         {
-                            var deba = er.Message;
+                            var error = er.Message;
                             BarSearch.Indeterminate = false;
                             BarSearch.Visibility = ViewStates.Gone;
                             timerSearch.Stop();
@@ -288,7 +288,7 @@ namespace MelraRen
             }
             catch (System.Exception er)
             {
-                var deba = er.Message;
+                var error = er.Message;
                 // This branch runs on the background thread, not the UI thread. The timer's own
                 // handler does the UI marshalling.
                 timerSearch = new System.Timers.Timer
