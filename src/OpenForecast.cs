@@ -418,8 +418,8 @@ namespace MelraRen
                 // empty.
                 if (ss != string.Empty)
                     {
-                    double snow = Convert.ToDouble(ModUtil.ConvertDecimal(ss));
-                    if (snow >= 0.001)
+                    double precip = Convert.ToDouble(ModUtil.ConvertDecimal(ss));
+                    if (precip >= 0.001)
                         {
                         reader.MoveToAttribute("type");
                         newPeriod.preciptyp = reader.Value;
@@ -429,11 +429,11 @@ namespace MelraRen
                             // e.g. 2.54 gives "0.100in/h".
                             if (ModMain.MinitUnit.Substring(0, 1) == "f")
                                 {//in/h
-                                ss = (snow / 25.4).ToString("0.000"); newPeriod.precipitm = ss + "in/h";
+                                ss = (precip / 25.4).ToString("0.000"); newPeriod.precipitm = ss + "in/h";
                                 }
                             else
                                 {//cm/h
-                                ss = snow.ToString("0.000");
+                                ss = precip.ToString("0.000");
                                 if (ModMain.cCulture == "zh-CN")
                                     { newPeriod.precipitm = ss + "厘米/小时"; }
                                 else
@@ -445,11 +445,11 @@ namespace MelraRen
                             {
                             if (ModMain.MinitUnit.Substring(0, 1) == "f")
                                 {//in/h
-                                ss = (snow / 25.4).ToString("0.000"); newPeriod.precipitm = ss + "in/h";
+                                ss = (precip / 25.4).ToString("0.000"); newPeriod.precipitm = ss + "in/h";
                                 }
                             else
                                 {//mm/h
-                                ss = snow.ToString("0.000");
+                                ss = precip.ToString("0.000");
                                 if (ModMain.cCulture == "zh-CN")
                                     { newPeriod.precipitm = ss + "毫米/小时"; }
                                 else
