@@ -76,13 +76,13 @@ namespace MelraRen
             {
                 if (ModMain.savedWeathersOpen.Count > 0)
                 {
-                    int x = 0;
+                    int day = 0;
                     tableItems = new List<OpenForecastPeriod>();
                     // Page number frame picks the frame-th day collection; if the index is out of
                     // range, the list is left unchanged.
                     foreach (OpenHoursCollection ohr in ModMain.savedWeathersOpen)
                     {
-                        if (frame == x)
+                        if (frame == day)
                         {
                             PageTitle.Text = ohr.dateofday;
 
@@ -102,7 +102,7 @@ namespace MelraRen
                             myListView.Adapter = new WeatherPageCurrentAdapter(this, tableItems);
                             return;
                         }
-                        x = x + 1;
+                        day = day + 1;
                     }
                 }
             }
