@@ -99,7 +99,7 @@ namespace MelraRen
             // Data is reset before anything else, so a missing or unreadable file leaves it at the
             // default of T (null for reference types).
             Data = default(T);
-            bool stringdata = false;
+            bool streamOpen = false;
             string path = System.IO.Path.Combine(System.Environment.GetFolderPath
                        (System.Environment.SpecialFolder.LocalApplicationData), filedir, filename);
             if (System.IO.File.Exists(path))
@@ -108,14 +108,14 @@ namespace MelraRen
                 System.IO.Stream fileStream = new System.IO.FileStream(path,System.IO.FileMode.Open,System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 // Once this is set the flag is always true inside the catch block, so the stream
                 // is always rewound and closed there.
-                stringdata = true;
+                streamOpen = true;
                 try {
                     Data = (T)xmlSerializer.Deserialize(fileStream);
                     fileStream.Close();
                     return true;
                 }
                 catch (System.Exception ex) {
-                    if (stringdata) {
+                    if (streamOpen) {
                         // The text that comes back is thrown away; the call has the side effect of
                         // rewinding the stream and disposing of it through the reader.
                         StreamToString(fileStream);
