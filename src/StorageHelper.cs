@@ -40,7 +40,7 @@ namespace MelraRen
                 // is left open.
                 using (System.IO.Stream myFileStm = System.IO.File.OpenWrite(path))
                 {
-                    serializer.Serialize(myFileStm, (System.Object)objectToSave);
+                    serializer.Serialize(myFileStm, objectToSave);
                     myFileStm.Close();
                 }
                 return true;
@@ -80,7 +80,7 @@ namespace MelraRen
                 // serializing to a StringWriter declares UTF-16 in its header, so the file is
                 // written as UTF-16 to match.
                 StringWriter textWriter = new StringWriter();
-                xmlSerializer.Serialize(textWriter, (System.Object)objectToSave);
+                xmlSerializer.Serialize(textWriter, objectToSave);
                 string stm = textWriter.ToString();
                 using (StreamWriter sw = new StreamWriter(path, false, Encoding.Unicode)) {
                     await sw.WriteAsync(stm);
