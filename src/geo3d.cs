@@ -370,8 +370,7 @@ namespace MelraRen
             double n = 0; 
             double alt = 0; 
             double a1 = Ragmax; 
-            // Despite its name, this holds the semi-minor axis b.
-            double e12 = Ragmin; 
+            double b1 = Ragmin; 
             double v = 0; 
             double den = 0; 
             double ecc2 = 0; 
@@ -383,7 +382,7 @@ namespace MelraRen
             else n = Deg2rad(geoPunto.Longitude);
             if (!Double.IsNaN(geoPunto.Altitude)) alt = geoPunto.Altitude;
             else alt = 0;
-            ecc2 = (a1 * a1 - e12 * e12) / (a1 * a1);
+            ecc2 = (a1 * a1 - b1 * b1) / (a1 * a1);
             den = Math.Sqrt(1 - ecc2 * Math.Pow(Math.Sin(e), 2));
             // Prime-vertical radius of curvature N = a / √(1 − e² sin²φ). At the equator N = a.
             v = a1 / den;
@@ -1441,7 +1440,7 @@ namespace MelraRen
             // The datum is loaded before any ellipsoid values are read.
             int ret = GeoDatum.DatumGPS(datum); 
             double a1 = Ragmax; 
-            double b12 = Ragmin; 
+            double b1 = Ragmin; 
             int iter; 
             double scale = ScaleF; 
             const double sec2rad = 4.84813681109536E-06; 
@@ -1449,7 +1448,7 @@ namespace MelraRen
             // Threshold for the special cases where u is ±1 in the oblique Mercator inverse.
             double soglia = 0.0000000001; 
             double lonCentral = 0; 
-            double ecc2 = (a1 * a1 - b12 * b12) / (a1 * a1); 
+            double ecc2 = (a1 * a1 - b1 * b1) / (a1 * a1); 
             double ecc = Math.Sqrt(ecc2);
             double compe = 1 - ecc2; 
             double eccp2 = ecc2 / compe; 
@@ -1460,7 +1459,7 @@ namespace MelraRen
             double ecc4 = ecc2 * ecc2;
             double ecc6 = ecc4 * ecc2;
             double ecc8 = ecc6 * ecc2;
-            double n = (a1 - b12) / (a1 + b12);
+            double n = (a1 - b1) / (a1 + b1);
             double falseE = FalseE;
             double falseN = FalseN;
             double zoneOffset = 0;
