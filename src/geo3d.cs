@@ -475,10 +475,10 @@ namespace MelraRen
 
         /// <summary>
         /// Moves a point between WGS84 and the named datum through Cartesian coordinates, using a
-        /// 3-translation, 3-rotation, 1-scale shift. ToWSG84 true means the input is in the named
+        /// 3-translation, 3-rotation, 1-scale shift. ToWGS84 true means the input is in the named
         /// datum. Returns null if any matrix step fails. WGS84 is always the active datum on exit.
         /// </summary>
-        public static PointLocation ConvertPointDatum(PointLocation geopoint,  string datum, bool ToWSG84 = false)
+        public static PointLocation ConvertPointDatum(PointLocation geopoint,  string datum, bool ToWGS84 = false)
         {
             PointLocation punto = new PointLocation(geopoint.Latitude, geopoint.Longitude, geopoint.Altitude);
             PointLocation geotransf = null; 
@@ -488,7 +488,7 @@ namespace MelraRen
                 // No-op for WGS84 itself. The caller's own instance comes back, not a copy.
                 if (datum.Trim() == "WGS84") return geopoint;
 
-                if (ToWSG84 == true)
+                if (ToWGS84 == true)
                 {
                     // The source datum must be loaded before GeoToPointW, so the Cartesian point
                     // is built on the source ellipsoid. The same call also loads the shift
@@ -518,7 +518,7 @@ namespace MelraRen
                 }
                 else if (ConvEx == 0 && ConvEy == 0 && ConvEz == 0 && ConvMu == 0)
                 {
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         puntoW.X = puntotrasf.X + Conv_X;
                         puntoW.Y = puntotrasf.Y + Conv_Y;
@@ -569,7 +569,7 @@ namespace MelraRen
                     // The translation is on opposite sides in the two directions. Going to WGS84
                     // the point is rotated and then shifted. Going away, it is shifted back and
                     // then rotated by the inverse, which undoes the forward order.
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         vetto[0] = puntotrasf.X;
                         vetto[1] = puntotrasf.Y;
@@ -584,12 +584,12 @@ namespace MelraRen
                     esito = SMatrix.MVectorV(ref vett, ref vetto, false, false);
                     if (!esito)
                         return null;
-                    if (ToWSG84) risult = SMatrix.MMultiProd(matriceRot, vett, dimsb);
+                    if (ToWGS84) risult = SMatrix.MMultiProd(matriceRot, vett, dimsb);
                     else risult = SMatrix.MMultiProd(matriceInv, vett, dimsb);
                     esito = SMatrix.MVectorV(ref risult, ref vetris, true, false);
                     if (!esito)
                         return null;
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         puntoW.X =vetris[0] + Conv_X;
                         puntoW.Y = vetris[1] + Conv_Y;
@@ -606,7 +606,7 @@ namespace MelraRen
                 // active before reading back latitude and longitude. Going away, the target
                 // ellipsoid is still active from the earlier switch, and WGS84 is restored only
                 // afterwards.
-                if (ToWSG84)
+                if (ToWGS84)
                 {
                     int retc = GeoDatum.DatumGPS("WGS84");
                     geotransf = GeoFromPointW(puntoW);
