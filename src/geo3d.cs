@@ -133,7 +133,7 @@ namespace MelraRen
             // First eccentricity squared, (a² − b²) / a². For WGS84 this is about 0.00669438.
             double ecc2 = (_Ragmax * _Ragmax - _Ragmin * _Ragmin) / (_Ragmax * _Ragmax);
             return _Ragmin / 
-                (1 - ecc2 * Math.Pow(Math.Sin(geopunto.Latitude * 1.0D * 0.017453292519943295), 2));
+                (1 - ecc2 * Math.Pow(Math.Sin(geopunto.Latitude * 0.017453292519943295), 2));
         }
     
      
