@@ -2711,7 +2711,7 @@ namespace MelraRen
             // row of MB. The nrDim argument is overwritten at once, so its incoming value is
             // ignored.
             int i, k, kt, ct, nrc = 0;
-            int nrightrows, nleftcols;
+            int nextrow, nleftrows;
             double absval, valore, leadentry = 0;
             nrDim = 0;
             Array MREFERENCE = null;
@@ -2838,9 +2838,9 @@ namespace MelraRen
                         break;
                     }
                     // partition array
-                    nrightrows = kt + 1;
-                    nleftcols = nr - kt;
-                    if (!MPartition(MB, ref MREFERENCE, nrightrows, nleftcols, 1, nc))
+                    nextrow = kt + 1;
+                    nleftrows = nr - kt;
+                    if (!MPartition(MB, ref MREFERENCE, nextrow, nleftrows, 1, nc))
                     {
                         return false;
                     }
