@@ -2712,7 +2712,7 @@ namespace MelraRen
             // ignored.
             int i, k, kt, ct, nrc = 0;
             int nextrow, nleftrows;
-            double absval, valore, leadentry = 0;
+            double reciproco, valore, leadentry = 0;
             nrDim = 0;
             Array MREFERENCE = null;
             bool allZero;
@@ -2803,8 +2803,8 @@ namespace MelraRen
                     // set first column become leadentry
                     if (leadentry != 1)
                     {
-                        absval = 1 / leadentry;
-                        if (!MScalarRow(ref MREFERENCE, 0, absval))
+                        reciproco = 1 / leadentry;
+                        if (!MScalarRow(ref MREFERENCE, 0, reciproco))
                         {
                             return false;
                         }
