@@ -887,7 +887,7 @@ namespace MelraRen
 
 
         // add dimension to array MA
-        public static Array MdimAdd(Array MA, bool at_and)
+        public static Array MdimAdd(Array MA, bool at_end)
         {
             int vrank;
             int vdim;
@@ -906,7 +906,7 @@ namespace MelraRen
                 int[] nd = MOrders(MA);
                 vdim = vrank + 1;
                 int[] ndout = new int[vdim];
-                if (at_and)
+                if (at_end)
                 {
                     for (k = 0; k < vrank; k++)
                     {
