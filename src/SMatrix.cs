@@ -736,8 +736,8 @@ namespace MelraRen
             d = denominatore;
             while (i <= 5)
             {
-                ni = Convert.ToDouble(Math.Floor(n / i));
-                di = Convert.ToDouble(Math.Floor(d / i));
+                ni = Math.Floor(n / i);
+                di = Math.Floor(d / i);
                 if (ni * i == n && di * i == d)
                 {
                     n = ni;
