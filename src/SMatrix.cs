@@ -110,9 +110,9 @@ namespace MelraRen
                 return true;
             else
             {
-                bool number2;
+                bool bolnumber;
                 if (Boolean.TryParse(Convert.ToString(expression),
-                                out number2))
+                                out bolnumber))
                     return true;
                 else
                     return false;
