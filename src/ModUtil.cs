@@ -654,32 +654,32 @@ namespace MelraRen
         /// </summary>
         public static double DegreeUnConvert(double mdDegree, double mdMin, double mdSec)
         {
-            double secondi = 0;
+            double gradi = 0;
             if (!double.IsNaN(mdDegree))
             {
                 if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strRad).Substring(0, 1)) // Radianti
                 {
-                    secondi = mdDegree * 180 / Math.PI;
+                    gradi = mdDegree * 180 / Math.PI;
                 }
 
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strGrad).Substring(0, 1)) // Gradi
                 {
-                    secondi = mdDegree * 9 / 10;
+                    gradi = mdDegree * 9 / 10;
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strDms).Substring(0, 1)) // Gradi decimali
                 {
                     // Gradi°'
                     if (mdDegree >= 0)
-                        secondi = mdDegree + mdMin / 60 + mdSec / 3600; // 29 00' 00"
+                        gradi = mdDegree + mdMin / 60 + mdSec / 3600; // 29 00' 00"
                     else
-                        secondi = mdDegree - mdMin / 60 - mdSec / 3600; // 29 00' 00"
+                        gradi = mdDegree - mdMin / 60 - mdSec / 3600; // 29 00' 00"
                 }
                 else
                 {
-                    secondi = mdDegree;
+                    gradi = mdDegree;
                 }
             }
-            return secondi;
+            return gradi;
         }
 
         // Converte degree°
