@@ -62,11 +62,11 @@ namespace MelraRen
         {
             try
             {
-                var webrequest = await WebRequest.Create(weburl).GetResponseAsync();
-                StreamReader streamResult = new StreamReader(webrequest.GetResponseStream());
+                var webresponse = await WebRequest.Create(weburl).GetResponseAsync();
+                StreamReader streamResult = new StreamReader(webresponse.GetResponseStream());
                 ReadStreamBack(streamResult);
                 streamResult.Close();
-                webrequest.Close();
+                webresponse.Close();
             }
             catch (IOException ioex)
             {
