@@ -541,29 +541,29 @@ namespace MelraRen
             int intero;
             int minuti;
             double secondi;
-            double mdRadians;
+            double mdValue;
             string mydeg = string.Empty;
             if (!double.IsNaN(mdDegree))
             {
                 if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strRad).Substring(0, 1)) // Radianti
                 {
-                    mdRadians = mdDegree * (Math.PI / 180);
-                    mydeg = mdRadians.ToString(formato) + "°";                    
+                    mdValue = mdDegree * (Math.PI / 180);
+                    mydeg = mdValue.ToString(formato) + "°";                    
                 }
 
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strGrad).Substring(0, 1)) // Gradi
                 {
-                    mdRadians = mdDegree * 10 / 9;                   
-                    mydeg = mdRadians.ToString(formato) + "°";
+                    mdValue = mdDegree * 10 / 9;                   
+                    mydeg = mdValue.ToString(formato) + "°";
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strDms).Substring(0, 1)) // Gradi decimali
                 {
                     // The sign is written apart, before the whole degrees, so a value between
                     // -1 and 0 keeps it. Example: -12.5 gives -12° 30' 00.0".
                     intero = ModUtil.ToIntero(Math.Abs(mdDegree));
-                    mdRadians = (Math.Abs(mdDegree) - intero) * 60;
-                    minuti = ModUtil.ToIntero(mdRadians);
-                    secondi = Math.Abs((mdRadians - minuti) * 60);
+                    mdValue = (Math.Abs(mdDegree) - intero) * 60;
+                    minuti = ModUtil.ToIntero(mdValue);
+                    secondi = Math.Abs((mdValue - minuti) * 60);
                     // Seconds that would round to 60.0 carry into the minutes, and then into the
                     // degrees when minutes reach 60.
                     if (secondi > 59.999) {
@@ -589,8 +589,8 @@ namespace MelraRen
                 }
                 else
                 {
-                    mdRadians = mdDegree;
-                    mydeg = mdRadians.ToString(formato) + "°";
+                    mdValue = mdDegree;
+                    mydeg = mdValue.ToString(formato) + "°";
                 }
             }
             return (mydeg);
@@ -602,26 +602,26 @@ namespace MelraRen
             int intero;
             int minuti;
             double secondi;
-            double mdRadians = 0;
+            double mdValue = 0;
             string mydeg = string.Empty;
             if (!double.IsNaN(mdDegree))
             {
                 if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strRad).Substring(0, 1)) // Radianti
                 {
-                    mdRadians = mdDegree * (Math.PI / 180);
+                    mdValue = mdDegree * (Math.PI / 180);
                 }
 
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strGrad).Substring(0, 1)) // Gradi
                 {
-                    mdRadians = mdDegree * 10 / 9;
+                    mdValue = mdDegree * 10 / 9;
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strDms).Substring(0, 1)) // Gradi decimali
                 {
                     // Gradi°'
                     intero = ModUtil.ToIntero(mdDegree);
-                    mdRadians = Math.Abs((mdDegree - intero) * 60);
-                    minuti = ModUtil.ToIntero(mdRadians);
-                    secondi = Math.Abs((mdRadians - minuti) * 60);
+                    mdValue = Math.Abs((mdDegree - intero) * 60);
+                    minuti = ModUtil.ToIntero(mdValue);
+                    secondi = Math.Abs((mdValue - minuti) * 60);
                     if (secondi > 59.999)
                     {
                         minuti = minuti + 1;
@@ -635,16 +635,16 @@ namespace MelraRen
                             intero = intero - 1;
                         minuti = 0;
                     }
-                    mdRadians = intero;
+                    mdValue = intero;
                     minutes = minuti;
                     seconds = secondi;
                 }
                 else
                 {
-                    mdRadians = mdDegree;
+                    mdValue = mdDegree;
                 }
             }
-            return (mdRadians);
+            return (mdValue);
         }
 
         /// <summary>
@@ -686,25 +686,25 @@ namespace MelraRen
         public static double DegreeConvertVal(double mdDegree, ref double valMin, ref double valsec)
         {
             int intero;
-            double mdRadians = 0;
+            double mdValue = 0;
             if (!double.IsNaN(mdDegree))
             {
                 if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strRad).Substring(0, 1)) // Radianti
                 {
-                    mdRadians = mdDegree * (Math.PI / 180);
+                    mdValue = mdDegree * (Math.PI / 180);
                 }
 
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strGrad).Substring(0, 1)) // Gradi
                 {
-                    mdRadians = mdDegree * 10 / 9;
+                    mdValue = mdDegree * 10 / 9;
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.strDms).Substring(0, 1)) // Gradi decimali
                 {
                     // Gradi°'
                     intero = ModUtil.ToIntero(mdDegree);
-                    mdRadians = Math.Abs((mdDegree - intero) * 60);
-                    valMin = ModUtil.ToIntero(mdRadians);
-                    valsec = Math.Abs((mdRadians - valMin) * 60);
+                    mdValue = Math.Abs((mdDegree - intero) * 60);
+                    valMin = ModUtil.ToIntero(mdValue);
+                    valsec = Math.Abs((mdValue - valMin) * 60);
                     if (valsec > 59.999)
                     {
                         valMin = valMin + 1;
@@ -718,14 +718,14 @@ namespace MelraRen
                             intero = intero - 1;
                         valMin = 0;
                     }
-                    mdRadians = intero;
+                    mdValue = intero;
                 }
                 else
                 {
-                    mdRadians = mdDegree;
+                    mdValue = mdDegree;
                 }
             }
-            return (mdRadians);
+            return (mdValue);
         }
 
         // Converte Velocità
