@@ -110,9 +110,9 @@ namespace MelraRen
                 return true;
             else
             {
-                bool number2;
+                bool bolnumber;
                 if (Boolean.TryParse(Convert.ToString(expression),
-                                out number2))
+                                out bolnumber))
                     return true;
                 else
                     return false;
@@ -736,8 +736,8 @@ namespace MelraRen
             d = denominatore;
             while (i <= 5)
             {
-                ni = Convert.ToDouble(Math.Floor(n / i));
-                di = Convert.ToDouble(Math.Floor(d / i));
+                ni = Math.Floor(n / i);
+                di = Math.Floor(d / i);
                 if (ni * i == n && di * i == d)
                 {
                     n = ni;
@@ -887,7 +887,7 @@ namespace MelraRen
 
 
         // add dimension to array MA
-        public static Array MdimAdd(Array MA, bool at_and)
+        public static Array MdimAdd(Array MA, bool at_end)
         {
             int vrank;
             int vdim;
@@ -906,7 +906,7 @@ namespace MelraRen
                 int[] nd = MOrders(MA);
                 vdim = vrank + 1;
                 int[] ndout = new int[vdim];
-                if (at_and)
+                if (at_end)
                 {
                     for (k = 0; k < vrank; k++)
                     {
@@ -2711,8 +2711,8 @@ namespace MelraRen
             // row of MB. The nrDim argument is overwritten at once, so its incoming value is
             // ignored.
             int i, k, kt, ct, nrc = 0;
-            int nrightrows, nleftcols;
-            double absval, valore, leadentry = 0;
+            int nextrow, nleftrows;
+            double reciproco, valore, leadentry = 0;
             nrDim = 0;
             Array MREFERENCE = null;
             bool allZero;
@@ -2803,8 +2803,8 @@ namespace MelraRen
                     // set first column become leadentry
                     if (leadentry != 1)
                     {
-                        absval = 1 / leadentry;
-                        if (!MScalarRow(ref MREFERENCE, 0, absval))
+                        reciproco = 1 / leadentry;
+                        if (!MScalarRow(ref MREFERENCE, 0, reciproco))
                         {
                             return false;
                         }
@@ -2838,9 +2838,9 @@ namespace MelraRen
                         break;
                     }
                     // partition array
-                    nrightrows = kt + 1;
-                    nleftcols = nr - kt;
-                    if (!MPartition(MB, ref MREFERENCE, nrightrows, nleftcols, 1, nc))
+                    nextrow = kt + 1;
+                    nleftrows = nr - kt;
+                    if (!MPartition(MB, ref MREFERENCE, nextrow, nleftrows, 1, nc))
                     {
                         return false;
                     }

@@ -133,7 +133,7 @@ namespace MelraRen
             // First eccentricity squared, (a² − b²) / a². For WGS84 this is about 0.00669438.
             double ecc2 = (_Ragmax * _Ragmax - _Ragmin * _Ragmin) / (_Ragmax * _Ragmax);
             return _Ragmin / 
-                (1 - ecc2 * Math.Pow(Math.Sin(geopunto.Latitude * 1.0D * 0.017453292519943295), 2));
+                (1 - ecc2 * Math.Pow(Math.Sin(geopunto.Latitude * 0.017453292519943295), 2));
         }
     
      
@@ -370,8 +370,7 @@ namespace MelraRen
             double n = 0; 
             double alt = 0; 
             double a1 = Ragmax; 
-            // Despite its name, this holds the semi-minor axis b.
-            double e12 = Ragmin; 
+            double b1 = Ragmin; 
             double v = 0; 
             double den = 0; 
             double ecc2 = 0; 
@@ -383,7 +382,7 @@ namespace MelraRen
             else n = Deg2rad(geoPunto.Longitude);
             if (!Double.IsNaN(geoPunto.Altitude)) alt = geoPunto.Altitude;
             else alt = 0;
-            ecc2 = (a1 * a1 - e12 * e12) / (a1 * a1);
+            ecc2 = (a1 * a1 - b1 * b1) / (a1 * a1);
             den = Math.Sqrt(1 - ecc2 * Math.Pow(Math.Sin(e), 2));
             // Prime-vertical radius of curvature N = a / √(1 − e² sin²φ). At the equator N = a.
             v = a1 / den;
@@ -476,10 +475,10 @@ namespace MelraRen
 
         /// <summary>
         /// Moves a point between WGS84 and the named datum through Cartesian coordinates, using a
-        /// 3-translation, 3-rotation, 1-scale shift. ToWSG84 true means the input is in the named
+        /// 3-translation, 3-rotation, 1-scale shift. ToWGS84 true means the input is in the named
         /// datum. Returns null if any matrix step fails. WGS84 is always the active datum on exit.
         /// </summary>
-        public static PointLocation ConvertPointDatum(PointLocation geopoint,  string datum, bool ToWSG84 = false)
+        public static PointLocation ConvertPointDatum(PointLocation geopoint,  string datum, bool ToWGS84 = false)
         {
             PointLocation punto = new PointLocation(geopoint.Latitude, geopoint.Longitude, geopoint.Altitude);
             PointLocation geotransf = null; 
@@ -489,7 +488,7 @@ namespace MelraRen
                 // No-op for WGS84 itself. The caller's own instance comes back, not a copy.
                 if (datum.Trim() == "WGS84") return geopoint;
 
-                if (ToWSG84 == true)
+                if (ToWGS84 == true)
                 {
                     // The source datum must be loaded before GeoToPointW, so the Cartesian point
                     // is built on the source ellipsoid. The same call also loads the shift
@@ -519,7 +518,7 @@ namespace MelraRen
                 }
                 else if (ConvEx == 0 && ConvEy == 0 && ConvEz == 0 && ConvMu == 0)
                 {
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         puntoW.X = puntotrasf.X + Conv_X;
                         puntoW.Y = puntotrasf.Y + Conv_Y;
@@ -570,7 +569,7 @@ namespace MelraRen
                     // The translation is on opposite sides in the two directions. Going to WGS84
                     // the point is rotated and then shifted. Going away, it is shifted back and
                     // then rotated by the inverse, which undoes the forward order.
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         vetto[0] = puntotrasf.X;
                         vetto[1] = puntotrasf.Y;
@@ -585,12 +584,12 @@ namespace MelraRen
                     esito = SMatrix.MVectorV(ref vett, ref vetto, false, false);
                     if (!esito)
                         return null;
-                    if (ToWSG84) risult = SMatrix.MMultiProd(matriceRot, vett, dimsb);
+                    if (ToWGS84) risult = SMatrix.MMultiProd(matriceRot, vett, dimsb);
                     else risult = SMatrix.MMultiProd(matriceInv, vett, dimsb);
                     esito = SMatrix.MVectorV(ref risult, ref vetris, true, false);
                     if (!esito)
                         return null;
-                    if (ToWSG84)
+                    if (ToWGS84)
                     {
                         puntoW.X =vetris[0] + Conv_X;
                         puntoW.Y = vetris[1] + Conv_Y;
@@ -607,7 +606,7 @@ namespace MelraRen
                 // active before reading back latitude and longitude. Going away, the target
                 // ellipsoid is still active from the earlier switch, and WGS84 is restored only
                 // afterwards.
-                if (ToWSG84)
+                if (ToWGS84)
                 {
                     int retc = GeoDatum.DatumGPS("WGS84");
                     geotransf = GeoFromPointW(puntoW);
@@ -1441,7 +1440,7 @@ namespace MelraRen
             // The datum is loaded before any ellipsoid values are read.
             int ret = GeoDatum.DatumGPS(datum); 
             double a1 = Ragmax; 
-            double b12 = Ragmin; 
+            double b1 = Ragmin; 
             int iter; 
             double scale = ScaleF; 
             const double sec2rad = 4.84813681109536E-06; 
@@ -1449,7 +1448,7 @@ namespace MelraRen
             // Threshold for the special cases where u is ±1 in the oblique Mercator inverse.
             double soglia = 0.0000000001; 
             double lonCentral = 0; 
-            double ecc2 = (a1 * a1 - b12 * b12) / (a1 * a1); 
+            double ecc2 = (a1 * a1 - b1 * b1) / (a1 * a1); 
             double ecc = Math.Sqrt(ecc2);
             double compe = 1 - ecc2; 
             double eccp2 = ecc2 / compe; 
@@ -1460,7 +1459,7 @@ namespace MelraRen
             double ecc4 = ecc2 * ecc2;
             double ecc6 = ecc4 * ecc2;
             double ecc8 = ecc6 * ecc2;
-            double n = (a1 - b12) / (a1 + b12);
+            double n = (a1 - b1) / (a1 + b1);
             double falseE = FalseE;
             double falseN = FalseN;
             double zoneOffset = 0;
