@@ -18,7 +18,7 @@ using static MelraRen.Tests.PhoneRunner;
 namespace MelraRen.Tests
 {
     /// <summary>
-    /// Part 8: trip data, compass, settings, help and About, trial and Pro, from the main screen.
+    /// Trip data, compass, settings, help and About, trial and Pro, from the main screen.
     /// </summary>
     public class DataSettingsTests
     {

@@ -9,7 +9,7 @@ using static MelraRen.Tests.PhoneRunner;
 
 namespace MelraRen.Tests
 {
-    /// <summary>Part 5: the depth and altitude profile along the course (AltmtActivity, GetChart).</summary>
+    /// <summary>The depth and altitude profile along the course (AltmtActivity, GetChart).</summary>
     public class ProfileTests
     {
         /// <summary>Starts the app with a fix and the map at the zoom; the boat is shown.</summary>

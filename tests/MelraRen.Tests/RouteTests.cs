@@ -12,7 +12,7 @@ using static MelraRen.Tests.PhoneRunner;
 
 namespace MelraRen.Tests
 {
-    /// <summary>Part 6: the route panel, manual points, saving and loading routes.</summary>
+    /// <summary>The route panel, manual points, saving and loading routes.</summary>
     public class RouteTests
     {
         static GoogleMap Map { get { return GoogleMap.Current; } }
