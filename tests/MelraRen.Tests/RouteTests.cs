@@ -64,7 +64,7 @@ namespace MelraRen.Tests
             TapPoint(44.42, 8.95);
 
             Assert.Equal(new[] { "00", "01" }, PointTitles());
-            var cyan = Map.Polylines.Single(p => p.Color == (int)Android.Graphics.Color.Cyan);
+            var cyan = Map.Polylines.Single(p => p.Color == Android.Graphics.Color.Cyan);
             Assert.Equal(2, cyan.Points.Count);
             Assert.Equal(Services.ElevationService.Terrain(44.42, 8.95), ModMain.geopoints[1].Altitude, 3);
         }
@@ -147,7 +147,7 @@ namespace MelraRen.Tests
 
             Click(Resource.Id.BtnDelete);
             Assert.Empty(PointTitles());
-            Assert.DoesNotContain(Map.Polylines, p => p.Color == (int)Android.Graphics.Color.Cyan);
+            Assert.DoesNotContain(Map.Polylines, p => p.Color == Android.Graphics.Color.Cyan);
         }
 
         [Fact]
