@@ -225,7 +225,6 @@ namespace Android.Gms.Maps
         public IReadOnlyList<Polyline> Polylines { get { lock (sync) return shapes.OfType<Polyline>().ToList(); } }
         public IReadOnlyList<Circle> Circles { get { lock (sync) return shapes.OfType<Circle>().ToList(); } }
 
-        /// <summary>The adapter the app set with SetInfoWindowAdapter (null: the default window).</summary>
         /// <summary>The marker whose info window is open, or null.</summary>
         public Marker InfoWindowMarker { get; private set; }
         /// <summary>The view the adapter gave when the window was shown (null for the default window).</summary>
