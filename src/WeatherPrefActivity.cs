@@ -35,7 +35,7 @@ namespace MelraRen
         /// <summary>
         /// True while the list holds only the placeholder row, which opens nothing.
         /// </summary>
-        bool noneEmptylist;
+        bool emptyList;
         System.Timers.Timer timerWeather = null;
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -306,8 +306,8 @@ namespace MelraRen
                 {
                     tableItems.Add(new TableItem { Heading = wd.LocName, SubHeading = wd.LocDesc, ImageResourceId = ModUtil.DrawableIdLoader("PushpinRoute") });
                 }
-                noneEmptylist = tableItems.Count == 0;
-                if (noneEmptylist)
+                emptyList = tableItems.Count == 0;
+                if (emptyList)
                 {
                     tableItems.Add(new TableItem { Heading = Resources.GetString(Resource.String.weatherNoPrefs), SubHeading = "", ImageResourceId = Resource.Drawable.MemoIcon });
                 }
@@ -355,7 +355,7 @@ namespace MelraRen
         /// </summary>
         private void ListPrefs_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            if (noneEmptylist) return;
+            if (emptyList) return;
             try
             {
                 WeatherData wd = myPreferits.PreferitsList[e.Position];
