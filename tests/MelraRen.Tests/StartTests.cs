@@ -29,7 +29,7 @@ namespace MelraRen.Tests
             Assert.True(WaitFor(() => Titles().Contains("Boat")));
             Assert.Contains("Start", Titles());
             Assert.Contains(Str(Resource.String.TxtLatitude), Text(Resource.Id.TxtMessage));
-            Assert.Equal(Android.Graphics.Color.Yellow.ToArgb(), GoogleMap.Current.Polylines.Single().Color);
+            Assert.Equal(new Android.Graphics.Color(255, 255, 0).ToArgb(), GoogleMap.Current.Polylines.Single().Color);
             Assert.Equal(ViewStates.Visible, View<View>(Resource.Id.BtnAnchor).Visibility);
         }
 
